@@ -1,0 +1,97 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace GarroVan.Core.Data.Base
+{
+    /// <summary>
+    /// The base for objects tied to one or more drawing items by their ids.
+    /// </summary>
+    [System.Serializable]
+    public abstract class RhinoMappedObject : LsObject, IScalable
+    {
+        public string Title { get; set; }
+        public bool IsVisible { get; set; }
+        public List<Guid> RhinoIds { get; set; } = new List<Guid>();
+
+        public int? GroupIndex { get; set; }
+
+        public abstract void Scale(double scaleFactor);
+
+        public abstract IEnumerable<Guid> GetDependencyIds();
+
+        public abstract RhinoMappedObject FindDependency(Guid id, IObjectRepo objectRepo);
+
+        public RhinoMappedObject(string title, List<Guid> rhinoIds)
+        {
+            RhinoIds = rhinoIds;
+            Title = title;
+            IsVisible = true;
+        }
+
+        /// <summary>
+        /// Equality holds when every id of this object is also in the other, so it is a subset
+        /// test, not a symmetric one.
+        /// </summary>
+        public override bool Equals(object obj)
+        {
+            var other = obj as RhinoMappedObject;
+            if (other != null)
+            {
+                if (other.RhinoIds == null)
+                {
+                    return false;
+                }
+                return RhinoIds.Intersect(other.RhinoIds).Count() == RhinoIds.Count;
+            }
+
+            return false;
+        }
+
+        /// <summary>
+        /// The hash depends on id order while Equals does not, so equal objects with reordered ids
+        /// hash differently.
+        /// </summary>
+        public override int GetHashCode()
+        {
+            var hashCode = string.Join("-", RhinoIds.Select(r => r.ToString()));
+
+            return -418789627 + EqualityComparer<string>.Default.GetHashCode(hashCode);
+        }
+
+        /// <summary>
+        /// Remapping ids also clears the Invalid flag.
+        /// </summary>
+        public void SetRhinoId(List<Guid> ids)
+        {
+            RhinoIds = ids;
+            this.Invalid = false;
+        }
+
+        /// <summary>
+        /// False when the list is null or empty or holds any Guid.Empty.
+        /// </summary>
+        public bool HasRhinoObjectMapped
+        {
+            get
+            {
+                if (RhinoIds != null && RhinoIds.Any())
+                {
+                    return RhinoIds.TrueForAll(id => id != Guid.Empty);
+                }
+                return false;
+            }
+        }
+
+        public bool Invalid
+        {
+            get;
+            set;
+        }
+
+        public void Invalidate()
+        {
+            this.Invalid = true;
+        }
+    }
+}
