@@ -1,4 +1,3 @@
-using LoadStation.Core.Data.NetStandard;
 using GarroVan.Core.Data.Base;
 using GarroVan.Core.Data.Surfaces;
 using System;

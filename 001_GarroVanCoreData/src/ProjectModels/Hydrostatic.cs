@@ -1,0 +1,13 @@
+using System;
+
+namespace LoadStation.Core.NetStandard.ProjectModels
+{
+    /// <summary>
+    /// One row of the hydrostatic table.
+    /// </summary>
+    [Serializable]
+    public class Hydrostatic
+    {
+        public double Draught { get; set; }
+    }
+}
