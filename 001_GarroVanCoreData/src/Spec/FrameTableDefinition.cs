@@ -89,8 +89,7 @@ namespace GarroVan.Core.Data.Spec
                 }
 
                 frameNo = -1;
-                // This pass starts from 0, not OriginToZero, unlike the aft-to-fore branch.
-                position = 0;
+                position = OriginToZero;
                 while (frameNo >= minFrame)
                 {
                     step = GetStep(frameNo);

@@ -1,6 +1,6 @@
 using Eto.Drawing;
 
-using SellaTia.Geometry;
+using MgLoadCore.Geometry;
 
 using Rhino.Geometry;
 
@@ -66,9 +66,9 @@ public static class Extensions
     /// <summary>
     /// mirrorY negates Y together with scaling, e.g. (1,2,3) with scale 2 becomes (2,-4,6).
     /// </summary>
-    public static SellaTia.Geometry.Point3D Scale(this SellaTia.Geometry.Point3D val, double scale, bool mirrorY)
+    public static MgLoadCore.Geometry.Point3D Scale(this MgLoadCore.Geometry.Point3D val, double scale, bool mirrorY)
     {
         double yScale = mirrorY ? -scale : scale;
-        return new SellaTia.Geometry.Point3D(val.X.Scale(scale), val.Y.Scale(yScale), val.Z.Scale(scale));
+        return new MgLoadCore.Geometry.Point3D(val.X.Scale(scale), val.Y.Scale(yScale), val.Z.Scale(scale));
     }
 }

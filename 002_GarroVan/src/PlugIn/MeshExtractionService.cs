@@ -1,8 +1,8 @@
 using GarroVan.PlugIn.RhinoHelpers;
 
-using SellaTia;
-using SellaTia.Geometry;
-using SellaTia.MeshOp;
+using MgLoadCore;
+using MgLoadCore.Geometry;
+using MgLoadCore.MeshOp;
 
 using Rhino.DocObjects;
 using Rhino.Geometry;
@@ -22,7 +22,7 @@ public class MeshExtractionService
     /// 75000-face mesh gives 1. A mesh with no faces divides by zero, which gives infinity for
     /// float.
     /// </summary>
-    public SellaTia.Geometry.Geometry3D ExtractGeometry(RhinoObject rhinoObj)
+    public MgLoadCore.Geometry.Geometry3D ExtractGeometry(RhinoObject rhinoObj)
     {
         var mesh = CreateOptimalMesh(rhinoObj.AsBrep());
         return MeshSimplifier.Reduce(Map(mesh), 75000f / mesh.Faces.Count);

@@ -45,7 +45,7 @@ namespace GarroVan.PlugIn
         /// The absolute tolerance comes from the plug-in's unit-based value, not from the
         /// document's own setting; the angle tolerance below does come from the document.
         /// </summary>
-        public double ModelAbsoluteTolerance => GarroVan.PlugIn.LoadStationRhinoPlugIn.GetToleranceForUnit();
+        public double ModelAbsoluteTolerance => GarroVan.LoadStationRhinoPlugIn.GetToleranceForUnit();
         public double ModelAngleToleranceRadians => doc.ModelAngleToleranceRadians;
 
         public RhinoService(RhinoDoc doc, LoadStationRhinoPlugIn plugIn, IObjectRepo objectRepo)

@@ -32,13 +32,13 @@ namespace GarroVan.Views
 
             // If the plug-in finished setup before this panel was created, content is shown at
             // once; otherwise the splash screen signs the user in first.
-            if (ValroTecRhinoPlugIn.Instance.IsLoaded)
+            if (LoadStationRhinoPlugIn.Instance.IsLoaded)
                 Instance_PluginInitialized(null, null);
             else
                 this.transitioningControl.Content = new SplashScreen(() => { Instance_PluginInitialized(this, EventArgs.Empty); });
 
-            ValroTecRhinoPlugIn.Instance.EnvelopeSelected += Instance_EnvelopeSelected;
-            ValroTecRhinoPlugIn.Instance.UserLoggedOut += Instance_UserLoggedOut;
+            LoadStationRhinoPlugIn.Instance.EnvelopeSelected += Instance_EnvelopeSelected;
+            LoadStationRhinoPlugIn.Instance.UserLoggedOut += Instance_UserLoggedOut;
         }
 
         private void Instance_UserLoggedOut(object sender, EventArgs e)
@@ -48,7 +48,7 @@ namespace GarroVan.Views
 
         private void Instance_PluginInitialized(object sender, EventArgs e)
         {
-            if (ValroTecRhinoPlugIn.Instance.Project?.HasEnvelope ?? false)
+            if (LoadStationRhinoPlugIn.Instance.Project?.HasEnvelope ?? false)
                 this.ShowOutlineView();
             else
             {
@@ -63,8 +63,8 @@ namespace GarroVan.Views
             if (!this.outlineViewIsVisible)
             {
                 this.outlineViewIsVisible = true;
-                var vm = new OutlineTreeViewModel(ValroTecRhinoPlugIn.Instance.Project,
-                    ValroTecRhinoPlugIn.Instance.ProjectManager, ValroTecRhinoPlugIn.Instance.RhinoService);
+                var vm = new OutlineTreeViewModel(LoadStationRhinoPlugIn.Instance.Project,
+                    LoadStationRhinoPlugIn.Instance.ProjectManager, LoadStationRhinoPlugIn.Instance.RhinoService);
                 this.transitioningControl.Content = new GarroVan.PlugIn.Views.OutlineTreeView.OutlineTreeView(vm);
             }
         }

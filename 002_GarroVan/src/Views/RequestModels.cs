@@ -25,7 +25,7 @@ namespace GarroVan.Views
     {
         public bool Valid { get; set; }
         public DateTime ExpiryDate { get; set; }
-        public ValroTecLicenseType LicenseType { get; set; }
+        public LoadStationLicenseType LicenseType { get; set; }
         public string Error { get; set; }
     }
 }

@@ -34,7 +34,7 @@ namespace GarroVan.Views
         {
             // A stored token skips the login form and is checked against the service; a rejected
             // token is deleted so the user is asked to log in again.
-            var jwt = ValroTecRhinoPlugIn.Instance.GetJwt();
+            var jwt = LoadStationRhinoPlugIn.Instance.GetJwt();
             if (!string.IsNullOrWhiteSpace(jwt))
             {
                 this.lblProgress.Content = "Validating license...";
@@ -42,7 +42,7 @@ namespace GarroVan.Views
                     this.loginSuccess();
                 else
                 {
-                    ValroTecRhinoPlugIn.Instance.DeleteJwt();
+                    LoadStationRhinoPlugIn.Instance.DeleteJwt();
                     this.lblProgress.Visibility = Visibility.Hidden;
                     this.loginControls.Visibility = Visibility.Visible;
                     this.SetControlsEnableState(true);
@@ -91,8 +91,8 @@ namespace GarroVan.Views
                     {
                         // The email is stored in lower case so the same account is not stored
                         // under different capitalisations.
-                        ValroTecRhinoPlugIn.Instance.SetEmail(request.Email.ToLowerInvariant());
-                        ValroTecRhinoPlugIn.Instance.SetJwt(result.Jwt);
+                        LoadStationRhinoPlugIn.Instance.SetEmail(request.Email.ToLowerInvariant());
+                        LoadStationRhinoPlugIn.Instance.SetJwt(result.Jwt);
                         // A new token is validated at once; the UI moves on only if the licence is
                         // valid.
                         await this.ValidateLicense();
@@ -123,12 +123,12 @@ namespace GarroVan.Views
                         // licence info.
                         if (result != null && result.Valid)
                         {
-                            ValroTecRhinoPlugIn.Instance.SetLicenseInfo(result);
+                            LoadStationRhinoPlugIn.Instance.SetLicenseInfo(result);
                             return true;
                         }
                         else
                         {
-                            ValroTecRhinoPlugIn.Instance.DeleteLicenseInfo();
+                            LoadStationRhinoPlugIn.Instance.DeleteLicenseInfo();
                             MessageBox.Show(result.Error);
                         }
                     }

@@ -12,7 +12,6 @@ using Rhino.UI.Controls;
 using GarroVan.PlugIn.Views.SectionCreationView;
 using GarroVan.PlugIn.Views.EnvelopeInfo;
 using Rhino.Geometry;
-using SellaTia.Geometry;
 using Eto.Drawing;
 using Rhino.Display;
 using RhinoWindows;

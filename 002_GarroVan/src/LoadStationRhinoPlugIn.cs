@@ -1,9 +1,7 @@
 using GarroVan.Commands;
 using GarroVan.Core.Data;
-using GarroVan.Core.Data.Enums;
 using GarroVan.PlugIn;
 using GarroVan.PlugIn.DisplayConduits;
-using GarroVan.Settings;
 using Newtonsoft.Json;
 using Rhino;
 using Rhino.FileIO;
@@ -23,12 +21,12 @@ namespace GarroVan
     /// document, the overlay conduits and the stored sign-in settings; other code reaches it
     /// through Instance.
     /// </summary>
-    public class ValroTecRhinoPlugIn : Rhino.PlugIns.PlugIn
+    public class LoadStationRhinoPlugIn : Rhino.PlugIns.PlugIn
     {
         public event EventHandler DocumentUnitsChanged;
         public bool IsLoaded { get; set; } = false;
 
-        public ValroTecProject Project { get; private set; }
+        public LoadStationProject Project { get; private set; }
         public RhinoService RhinoService { get; set; }
         public ProjectManager ProjectManager { get; private set; }
 
@@ -37,7 +35,7 @@ namespace GarroVan
         public FrameScaleConduit FrameScaleConduit { get; set; }
         public BoundingBoxGridDisplayConduit BoundingBoxGridDisplay { get; set; }
 
-        public ValroTecRhinoPlugIn()
+        public LoadStationRhinoPlugIn()
         {
             // Instance is set first so that anything created later in the constructor or by Rhino
             // can already reach the plug-in.
@@ -85,14 +83,14 @@ namespace GarroVan
             }
             try
             {
-                Panels.RegisterPanel(Instance, typeof(ValroTecPanelHost),
+                Panels.RegisterPanel(Instance, typeof(LoadStationPanelHost),
                     "ValroTec Rhino", icon);
             }
             catch (Exception ex)
             {
                 MessageBox.Show("Error initializing panel: " + ex.ToString());
             }
-            var guid = typeof(ValroTecPanelHost).GUID;
+            var guid = typeof(LoadStationPanelHost).GUID;
 
             // Visibility is read before InitServices so a panel Rhino already restored is not
             // opened a second time.
@@ -122,7 +120,7 @@ namespace GarroVan
         /// </summary>
         private void InitTestData()
         {
-            var plugin = ValroTecRhinoPlugIn.Instance;
+            var plugin = LoadStationRhinoPlugIn.Instance;
             var section = new Core.Data.Surfaces.Section()
             {
                 Position = 5,
@@ -212,7 +210,7 @@ namespace GarroVan
             FrameScaleConduit.Enabled = true;
         }
 
-        public static ValroTecRhinoPlugIn Instance { get; private set; }
+        public static LoadStationRhinoPlugIn Instance { get; private set; }
 
         protected override bool ShouldCallWriteDocument(FileWriteOptions options)
         {
@@ -225,7 +223,7 @@ namespace GarroVan
         {
             if (Project != null)
             {
-                var id = Panels.PanelDockBar(typeof(ValroTecPanelHost).GUID);
+                var id = Panels.PanelDockBar(typeof(LoadStationPanelHost).GUID);
                 // Stores the current dock bar so the panel can be reopened in the same place after
                 // the file is loaded again.
                 Project.RhinoSettings.DockingPanelId = id;
@@ -244,7 +242,7 @@ namespace GarroVan
                 {
                     // Replace makes the JSON values overwrite collections the constructor already
                     // filled instead of appending to them.
-                    Project = JsonConvert.DeserializeObject<ValroTecProject>(json,
+                    Project = JsonConvert.DeserializeObject<LoadStationProject>(json,
                         new JsonSerializerSettings
                         {
                             ObjectCreationHandling = ObjectCreationHandling.Replace
@@ -268,11 +266,11 @@ namespace GarroVan
         /// Creates a project only when none exists and returns the current one. RhinoService and
         /// ProjectManager must already exist, because both are called here.
         /// </summary>
-        public ValroTecProject InitProject()
+        public LoadStationProject InitProject()
         {
             if (Project == null)
             {
-                Project = new ValroTecProject(RhinoDoc.ActiveDoc.ModelUnitSystem);
+                Project = new LoadStationProject(RhinoDoc.ActiveDoc.ModelUnitSystem);
                 Project.Ship.InitDefaultCategoryList();
                 RhinoService.SetProject(Project);
                 ProjectManager.SetProject(Project);
