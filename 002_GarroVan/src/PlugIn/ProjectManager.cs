@@ -1,22 +1,12 @@
-using AsciiTableFormatter;
-using LoadStation.Core.Model;
-using LoadStation.Core.Utilities.Abstract;
-using GarroVan.Core;
 using GarroVan.Core.Data;
 using GarroVan.Core.Data.Base;
-using GarroVan.Core.Data.DTOs;
 using GarroVan.Core.Data.Spec;
 using GarroVan.Core.Data.Surfaces;
-using GarroVan.Core.Extensions;
-using GarroVan.Core.Interfaces;
-using GarroVan.PlugIn.BrepCreators;
-using GarroVan.PlugIn.Commands;
 using GarroVan.PlugIn.EventArguments;
 using GarroVan.PlugIn.Export;
 using GarroVan.PlugIn.RhinoHelpers;
 using MgLoadCore.Geometry;
 using MgLoadCore.MeshOp;
-using MgLoadCore.Triangulation;
 using Rhino;
 using Rhino.Collections;
 using Rhino.DocObjects;
@@ -93,7 +83,7 @@ namespace GarroVan.PlugIn
                     // caller must call GenerateEnvelopMeshAndRaiseEvent later.
                     GenerateEnvelopMeshAndRaiseEvent();
                 }
-                return OperationResult<object>.Success();
+                return OperationResult<object>.Success(null);
             }
 
             return OperationResult<object>.Error(operationResult.ErrorText);
@@ -131,7 +121,7 @@ namespace GarroVan.PlugIn
                 // first match is returned. When nothing matches, the result is null, yet the whole
                 // selection is still highlighted.
                 var firstResult = operationResult.Payload.Select(p => project.ConvertToId(p)).Where(id => id.HasValue).Select(p => project.FindBoundryById(p.Value)).Where(p => p != null).ToList().FirstOrDefault();
-                rhinoService.SetSelection(operationResult.Payload);
+                rhinoService.SetSelection(operationResult.Payload, true);
                 return firstResult;
             }
 
@@ -144,7 +134,7 @@ namespace GarroVan.PlugIn
 
             if (operationResult.Status)
             {
-                rhinoService.SetSelection(operationResult.Payload);
+                rhinoService.SetSelection(operationResult.Payload, true);
                 // The result is null when the selection failed. It is Guid.Empty when the
                 // selection succeeded but the payload was empty.
                 return operationResult.Payload.FirstOrDefault();
@@ -161,7 +151,7 @@ namespace GarroVan.PlugIn
             if (operationResult.Status)
             {
                 var firstResult = operationResult.Payload.Select(p => project.ConvertToId(p)).Where(id => id.HasValue).Select(p => project.FindCompartmentById(p.Value)).Where(p => p != null).ToList().FirstOrDefault();
-                rhinoService.SetSelection(operationResult.Payload);
+                rhinoService.SetSelection(operationResult.Payload, true);
                 return firstResult;
             }
 
@@ -472,7 +462,7 @@ namespace GarroVan.PlugIn
                 return OperationResult<object>.Error(ex.Message);
             }
 
-            return OperationResult<object>.Success();
+            return OperationResult<object>.Success(null);
         }
 
         private void RhinoService_DeselectAllObjects(object sender, RhinoDeselectAllObjectsEventArgs e)

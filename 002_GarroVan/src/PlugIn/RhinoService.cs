@@ -14,14 +14,11 @@ using Rhino.Input.Custom;
 using Rhino.Render.ChangeQueue;
 using Rhino.UI;
 using Rhino.UI.Gumball;
-using LoadStation.Core;
-using LoadStation.Core.HostingEnvironment.RhinoCommon;
 using GarroVan.Core.Data;
 using GarroVan.Core.Data.Base;
 using GarroVan.Core.Data.Surfaces;
 using GarroVan.PlugIn.DisplayConduits;
 using GarroVan.PlugIn.RhinoHelpers;
-using LoadStation.Core.Extensions;
 
 namespace GarroVan.PlugIn
 {

@@ -1,5 +1,4 @@
 using GarroVan.Core;
-using GarroVan.Core.Utilities;
 using Newtonsoft.Json;
 using Rhino.UI;
 

@@ -66,7 +66,7 @@ namespace GarroVan.Views
         {
             var loginRequest = new LoginRequest
             {
-                Email = this.txtUsername.txtValue.Text,
+                Email = this.txtUsername.ContentText,
                 Password = this.txtPassword.Password,
                 DeviceId = new DeviceIdBuilder()
                     .OnWindows(windows => windows.AddProcessorId()

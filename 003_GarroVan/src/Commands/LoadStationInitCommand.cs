@@ -1,6 +1,5 @@
 using GarroVan.Core.Data;
 using GarroVan.PlugIn.Views.BoundryCreationView.Base;
-using GarroVan.PlugIn.Views.BoundryCreationView.Corrugated;
 using GarroVan.Views;
 using MahApps.Metro.Controls;
 using Rhino;

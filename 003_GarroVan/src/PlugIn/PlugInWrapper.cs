@@ -1,5 +1,3 @@
-using GarroVan.PlugIns;
-
 namespace GarroVan.PlugIn;
 
 /// <summary>

@@ -3,6 +3,9 @@ using System;
 
 namespace MgLoadCore.ProjectModels
 {
+    /// <summary>
+    /// The liquid height above the tank bottom and the volume below that level.
+    /// </summary>
     [Serializable]
     public class TankCalibrationRow
     {

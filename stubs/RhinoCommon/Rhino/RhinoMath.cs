@@ -5,6 +5,12 @@ namespace Rhino
 {
     public static class RhinoMath
     {
+        // Rhino's marker for an unset coordinate (Point3d.Unset, Vector3d.Unset).
+        internal const double UnsetValue = -1.23432101234321e+308;
+
+        // Distances up to this count as zero (closed-curve test).
+        internal const double ZeroTolerance = 2.3283064365386963e-10;
+
         // Length of one unit in metres.
         static readonly Dictionary<UnitSystem, double> metres = new Dictionary<UnitSystem, double>
         {

@@ -35,7 +35,7 @@ namespace GarroVan.PlugIn.CustomControls
             Operations = new List<BooleanOperationWrapper>()
             {
                 BooleanOperationWrapper.Create(BooleanOperations.Union),
-                BooleanOperationWrapper.Create(BooleanOperations.Difference)
+                BooleanOperationWrapper.Create(BooleanOperations.Substract)
             };
 
             // Union is preselected, so the add command only waits for a compartment.

@@ -1,4 +1,3 @@
-using LoadStation.Shared.RhinoHelpers;
 using GarroVan.Core.Data;
 using GarroVan.Core.Data.Base;
 using GarroVan.PlugIn.RhinoHelpers;
@@ -64,7 +63,7 @@ namespace GarroVan.PlugIn.Export
         /// A compartment that already carries Geometry is returned as is, with zeroed statistics,
         /// no volume check and Success true.
         /// </summary>
-        public MeshExtractionResult ExtractMesh(Compartment compartment, IProgress<string> progress, CancellationToken token)
+        public MeshExtractionResult ExtractMesh(Compartment compartment, IProgress<string> progress = null, CancellationToken token = default)
         {
             if (compartment.Geometry != null)
             {

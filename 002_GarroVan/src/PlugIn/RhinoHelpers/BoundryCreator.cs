@@ -74,7 +74,7 @@ namespace GarroVan.PlugIn.RhinoHelpers
                     // splitter only gets pieces that cross or lie inside the limits.
                     if (IsWithinBoundries(surtBrep, boundry.GetBoundries(objectRepo)))
                     {
-                        var splittedBrep = splitHelper.Split(surtBrep, boundry.GetBoundries(objectRepo), isCorrugated: false);
+                        var splittedBrep = splitHelper.Split(surtBrep, boundry.GetBoundries(objectRepo), capHoles: false);
                         finalBoundries.Add(splittedBrep);
                     }
                 }

@@ -1,17 +1,11 @@
 using GarroVan.Core;
 using GarroVan.Core.Data;
 using GarroVan.Core.Data.Surfaces;
-using GarroVan.Core.Logging;
-using GarroVan.PlugIn.Core;
-using GarroVan.PlugIn.Core.RhinoStates;
-using GarroVan.PlugIn.Points;
 using Newtonsoft.Json;
 using Rhino.Geometry;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Text.Json;
-using System.Text.Json.Serialization;
 using System.Windows;
 namespace GarroVan.PlugIn.RhinoHelpers
 {

@@ -1,6 +1,5 @@
 using GarroVan.Core.Data;
 using GarroVan.Core.Data.Surfaces;
-using LoadStationRhinoPlugIn.SendStream.Core.Extensions;
 using Rhino.Geometry;
 using Rhino.Geometry.Collections;
 using Rhino.Geometry.Intersect;

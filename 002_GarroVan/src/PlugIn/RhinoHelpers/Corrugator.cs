@@ -6,8 +6,6 @@ using GarroVan.Core;
 using GarroVan.Core.Data.Base;
 using GarroVan.Core.Data;
 using GarroVan.Core.Data.Surfaces;
-using GarroVan.Core.Data.Renderable;
-using GarroVan.Core.Data.Extensions;
 using GarroVan.Core.Geometry;
 
 using MgLoadCore;
@@ -59,15 +57,15 @@ namespace GarroVan.PlugIn.RhinoHelpers
             {
                 maxLengthToGenerate = (envelopeBoundingBox.Max.Y - envelopeBoundingBox.Min.Y) * 4;
                 var bounds = 0.0;
-                if (def.CorrugateDirection == CorrugateDirection.MainAxisToAft)
+                if (def.CorrugateDirection == CorrugateDirection.Normal)
                 {
                     bounds = GetStbd()?.Position ?? envelopeBoundingBox.Min.Y;
                 }
-                else if (def.CorrugateDirection == CorrugateDirection.MainAxisFromAft)
+                else if (def.CorrugateDirection == CorrugateDirection.Reversed)
                 {
                     bounds = GetPort()?.Position ?? envelopeBoundingBox.Max.Y;
                 }
-                else if (def.CorrugateDirection == CorrugateDirection.CrossAxisToStbd)
+                else if (def.CorrugateDirection == CorrugateDirection.CenterLine)
                 {
                     // This direction starts at Y = 0 rather than at a frame.
                     bounds = 0;
@@ -82,11 +80,11 @@ namespace GarroVan.PlugIn.RhinoHelpers
             else if (surface is Longitudinal)
             {
                 double bounds;
-                if (def.CorrugateDirection == CorrugateDirection.MainAxisToAft)
+                if (def.CorrugateDirection == CorrugateDirection.Normal)
                 {
                     bounds = GetAft()?.Position ?? envelopeBoundingBox.Min.X;
                 }
-                else if (def.CorrugateDirection == CorrugateDirection.MainAxisFromAft)
+                else if (def.CorrugateDirection == CorrugateDirection.Reversed)
                 {
                     bounds = GetFore()?.Position ?? envelopeBoundingBox.Max.X;
                 }

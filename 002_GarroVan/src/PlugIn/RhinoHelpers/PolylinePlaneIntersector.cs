@@ -6,8 +6,6 @@ using GarroVan.Core;
 using GarroVan.Core.Geometry;
 using GarroVan.Core.Data.Base;
 using GarroVan.Core.Data;
-using GarroVan.Core.Data.Renderable;
-using GarroVan.Core.Data.Extensions;
 
 using MgLoadCore;
 

@@ -9,7 +9,6 @@ using GarroVan.Core.Data;
 using GarroVan.Core.Data.Base;
 using GarroVan.Core.Data.Surfaces;
 
-using LoadStation.Core.NetStandard;
 
 
 namespace GarroVan.PlugIn.RhinoHelpers

@@ -1,4 +1,3 @@
-using LoadStation.Shared.RhinoHelpers;
 using GarroVan.Core.Data;
 using GarroVan.Core.Data.Surfaces;
 using GarroVan.PlugIn.RhinoHelpers;
@@ -20,19 +19,19 @@ namespace GarroVan.PlugIn.RhinoHelpers
 
         /// <summary>
         /// Each boundary side keeps the split piece whose bounding-box centre lies on one side of
-        /// the cutter's centre along a single axis. Start keeps +X, End keeps -X, Left keeps -Y,
-        /// Right keeps +Y, Up keeps +Z and Down keeps -Z. Equal coordinates count as kept, so a
+        /// the cutter's centre along a single axis. Aft keeps +X, Fore keeps -X, Port keeps -Y,
+        /// Starboard keeps +Y, Bottom keeps +Z and Top keeps -Z. Equal coordinates count as kept, so a
         /// piece centred on the cutter passes for both opposite sides.
         /// </summary>
         private static Dictionary<GeometryBoundrySide, Func<Point3d, Point3d, bool>> SplitKeepConditions
             = new Dictionary<GeometryBoundrySide, Func<Point3d, Point3d, bool>>()
             {
-                {GeometryBoundrySide.Start,(srCenter,cutterCenter)=> srCenter.X>=cutterCenter.X},
-                {GeometryBoundrySide.End,(srCenter,cutterCenter)=> srCenter.X<=cutterCenter.X},
-                {GeometryBoundrySide.Left,(srCenter,cutterCenter)=> srCenter.Y<=cutterCenter.Y},
-                {GeometryBoundrySide.Right,(srCenter,cutterCenter)=> srCenter.Y>=cutterCenter.Y},
-                {GeometryBoundrySide.Up,(srCenter,cutterCenter)=> srCenter.Z>=cutterCenter.Z},
-                {GeometryBoundrySide.Down,(srCenter,cutterCenter)=> srCenter.Z<=cutterCenter.Z},
+                {GeometryBoundrySide.Aft,(srCenter,cutterCenter)=> srCenter.X>=cutterCenter.X},
+                {GeometryBoundrySide.Fore,(srCenter,cutterCenter)=> srCenter.X<=cutterCenter.X},
+                {GeometryBoundrySide.Port,(srCenter,cutterCenter)=> srCenter.Y<=cutterCenter.Y},
+                {GeometryBoundrySide.Starboard,(srCenter,cutterCenter)=> srCenter.Y>=cutterCenter.Y},
+                {GeometryBoundrySide.Bottom,(srCenter,cutterCenter)=> srCenter.Z>=cutterCenter.Z},
+                {GeometryBoundrySide.Top,(srCenter,cutterCenter)=> srCenter.Z<=cutterCenter.Z},
             };
 
         private bool KeepPointSide(Point3d srCenter, Point3d cutterCenter, Point3d sideAnchor, GeometryBoundrySide boundrySide)
@@ -40,20 +39,20 @@ namespace GarroVan.PlugIn.RhinoHelpers
             var result = false;
             switch (boundrySide)
             {
-                case GeometryBoundrySide.Start:
-                case GeometryBoundrySide.End:
+                case GeometryBoundrySide.Aft:
+                case GeometryBoundrySide.Fore:
 
                     result = Math.Sign(srCenter.X - cutterCenter.X) == Math.Sign(sideAnchor.X - cutterCenter.X);
                     break;
 
-                case GeometryBoundrySide.Left:
-                case GeometryBoundrySide.Right:
+                case GeometryBoundrySide.Port:
+                case GeometryBoundrySide.Starboard:
                     result = Math.Sign(srCenter.Y - cutterCenter.Y) == Math.Sign(sideAnchor.Y - cutterCenter.Y);
 
                     break;
 
-                case GeometryBoundrySide.Up:
-                case GeometryBoundrySide.Down:
+                case GeometryBoundrySide.Bottom:
+                case GeometryBoundrySide.Top:
                     result = Math.Sign(srCenter.X - cutterCenter.X) == Math.Sign(sideAnchor.X - cutterCenter.X);
                     break;
 
@@ -238,11 +237,11 @@ namespace GarroVan.PlugIn.RhinoHelpers
             var brep = surface;
 
             // OrderByDescending on a bool puts true first, so hull-bound-only boundaries cut
-            // before the rest, and Start/End cuts come before the other sides.
+            // before the rest, and Aft/Fore cuts come before the other sides.
             foreach (var bound in boundries.Where(b => b.IsSet)
                                            .OrderByDescending(b => b.Surface.IsHullBoundOnly)
-                                           .ThenByDescending(b=> b.Side == GeometryBoundrySide.Start 
-                                                              || b.Side == GeometryBoundrySide.End)
+                                           .ThenByDescending(b=> b.Side == GeometryBoundrySide.Aft 
+                                                              || b.Side == GeometryBoundrySide.Fore)
                                                               )
             {
                 foreach (var cutter in bound.Surface.AsBrep())

@@ -29,7 +29,7 @@ namespace GarroVan.PlugIn.Views
         {
             try
             {
-                if(LoadStationRhinoPlugIn.Instance.ProjectManager.SelectEnvelope().Status)
+                if(LoadStationRhinoPlugIn.Instance.ProjectManager.SelectEnvelope(false).Status)
                 {
                     grdProgress.Visibility = Visibility.Visible;
 
@@ -40,7 +40,7 @@ namespace GarroVan.PlugIn.Views
                     // Mesh generation runs off the UI thread so the overlay can keep animating.
                     await Task.Run(() => {
                         // Heavy code/No Needed COs
-                        LoadStationRhinoPlugIn.Instance.ProjectManager.GenerateEnvelopMeshAndRaiseEvent();
+                        LoadStationRhinoPlugIn.Instance.ProjectManager.GenerateEnvelopMeshAndRaiseEvent(false);
                     });
 
                     // Raised after the await, back on the UI thread, so subscribers can update UI

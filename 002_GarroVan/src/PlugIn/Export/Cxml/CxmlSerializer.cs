@@ -1,7 +1,7 @@
 using GarroVan.Core.Data.Base;
-using GarroVan.PlugIn.MeshExtraction;
 using MgLoadCore.Geometry;
 using Rhino;
+using System.IO;
 using System.Xml.Serialization;
 
 namespace GarroVan.PlugIn.Export.Cxml

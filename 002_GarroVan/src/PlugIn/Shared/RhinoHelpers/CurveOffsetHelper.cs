@@ -14,9 +14,9 @@ namespace GarroVan.PlugIn.Shared.RhinoHelpers
         /// <summary>
         /// Lines are keyed by the sign of the intersection point's Y value (-1, 0 or 1), so at most
         /// one line per sign can be returned. A second point with the same sign makes
-        /// Dictionary.Add throw. The ySign argument is not read.
+        /// Dictionary.Add throw.
         /// </summary>
-        public static Dictionary<int, Line> GetPerpendicularOffsetLine(Curve closedCurve, Brep brep, double offsetDistance, double tolerance, int ySign)
+        public static Dictionary<int, Line> GetPerpendicularOffsetLine(Curve closedCurve, Brep brep, double offsetDistance, double tolerance)
         {
             // Returns null if the curve is open or not planar within the tolerance, since the
             // offset and the normal both need a plane.

@@ -1,4 +1,5 @@
 using Eto.Forms;
+using GarroVan.Core;
 using GarroVan.Core.Data;
 using GarroVan.PlugIn.CustomControls;
 using System;
@@ -13,13 +14,6 @@ using System.Windows;
 
 namespace GarroVan.PlugIn.Views.CompartmentCreation
 {
-    public enum CreationMethod
-    {
-        Boundry,
-        Union,
-        Custom
-    }
-
     /// <summary>
     /// Works on a deep clone of the compartment, so the caller's object only changes through
     /// CreateCompartment.

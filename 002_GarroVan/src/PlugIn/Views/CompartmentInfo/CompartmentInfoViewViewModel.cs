@@ -6,9 +6,7 @@ using System.Runtime.CompilerServices;
 using Eto.Forms;
 using MgLoadCore.ProjectModels;
 using MgLoadCore;
-using MgLoadCore.Results;
 using System.Windows.Controls;
-using GarroVan.Core.Extensions;
 
 namespace GarroVan.PlugIn.Views.CompartmentInfo
 {

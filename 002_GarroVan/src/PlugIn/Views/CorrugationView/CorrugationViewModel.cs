@@ -150,12 +150,12 @@ namespace GarroVan.PlugIn.Views.CorrugationView
                 {
                     corrugateDirections = new List<EnumWrapper<CorrugateDirection>>
                     {
-                        EnumWrapper<CorrugateDirection>.Create(GarroVan.Core.Data.CorrugateDirection.X),
-                        EnumWrapper<CorrugateDirection>.Create(GarroVan.Core.Data.CorrugateDirection.Y),
+                        EnumWrapper<CorrugateDirection>.Create(GarroVan.Core.Data.CorrugateDirection.Normal),
+                        EnumWrapper<CorrugateDirection>.Create(GarroVan.Core.Data.CorrugateDirection.Reversed),
                     };
-                    // Only sections offer a Z direction.
+                    // Only sections offer the CenterLine direction.
                     if (surface is Section)
-                        corrugateDirections.Add(EnumWrapper<CorrugateDirection>.Create(GarroVan.Core.Data.CorrugateDirection.Z));
+                        corrugateDirections.Add(EnumWrapper<CorrugateDirection>.Create(GarroVan.Core.Data.CorrugateDirection.CenterLine));
                 }
 
                 return corrugateDirections;

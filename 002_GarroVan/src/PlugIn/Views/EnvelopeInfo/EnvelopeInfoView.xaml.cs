@@ -1,4 +1,3 @@
-using LoadStation.Core.Models.Rhino;
 using GarroVan.Core.Data;
 using MahApps.Metro.Controls;
 using MahApps.Metro.Controls.Dialogs;

@@ -1,7 +1,6 @@
 using Eto.Forms;
 using GarroVan.Core;
 using GarroVan.Core.Data;
-using GarroVan.Core.Data.Managers;
 using GarroVan.PlugIn.Views.ProjectSettingsView.Views;
 using MahApps.Metro.Controls.Dialogs;
 using Rhino.Collections;

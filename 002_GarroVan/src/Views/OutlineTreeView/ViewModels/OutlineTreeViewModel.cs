@@ -11,7 +11,6 @@ using System.Windows.Threading;
 using Eto.Forms;
 using GarroVan.Core.Data;
 using GarroVan.Core.Data.Base;
-using GarroVan.Core.Data.Compartments;
 using GarroVan.Core.Data.Surfaces;
 using GarroVan.PlugIn;
 using GarroVan.PlugIn.EventArguments;
@@ -152,7 +151,7 @@ public class OutlineTreeViewModel : ViewModel
                 // The guarded IsSub case has to come before the plain Compartment case, for the
                 // same routing reason as on deletion.
                 case Compartment compartment when compartment.IsSub:
-                    subCompartments.Add(new CompartmentItemViewModel(compartment, projectManager.GetCategories(), compartments));
+                    subCompartments.Add(new CompartmentItemViewModel(compartment, projectManager.GetCategories(), subCompartments));
                     subCompartments.RemoveEmptyItem();
                     break;
                 case Compartment compartment:
@@ -212,7 +211,7 @@ public class OutlineTreeViewModel : ViewModel
                 item = new LongitudinalItemViewModel(longitudinal, longitudinals);
                 break;
             case Compartment compartment:
-                item = new CompartmentItemViewModel(compartment, projectManager.GetCategories(), compartments);
+                item = new CompartmentItemViewModel(compartment, projectManager.GetCategories(), ownerViewModel);
                 break;
         }
         ownerViewModel.Replace(item);
@@ -304,8 +303,8 @@ public class OutlineTreeViewModel : ViewModel
             compartments.AddEmptyItem();
             
             subCompartments = new SubcompartmentsHeaderItemViewModel();
-            project.SubCompartments.ForEach(c => subCompartments.Add(new CompartmentItemViewModel(c, projectManager.GetCategories(), compartments)));
-            compartments.AddEmptyItem();
+            project.SubCompartments.ForEach(c => subCompartments.Add(new CompartmentItemViewModel(c, projectManager.GetCategories(), subCompartments)));
+            subCompartments.AddEmptyItem();
                  
             
             // The order of these Add calls is the order the nodes appear under the project node.
@@ -613,7 +612,7 @@ public class HeaderItemViewModel : TreeViewItemViewModel
     {
         // Matches by Equals on the data object, not by Id. The handler is detached before removal
         // so the header no longer reacts to a dropped item.
-        var item = Items.FirstOrDefault(i => i.DataObject.Equals(obj));
+        var item = Items.FirstOrDefault(i => !i.EmptyListItem && i.DataObject.Equals(obj));
         if (item != null)
         {
             item.PropertyChanged -= Surface_PropertyChanged;
@@ -627,7 +626,7 @@ public class HeaderItemViewModel : TreeViewItemViewModel
     /// </summary>
     public void Replace(TreeViewItemViewModel newObject)
     {
-        var item = Items.FirstOrDefault(i => i.DataObject.Id == newObject.DataObject.Id);
+        var item = Items.FirstOrDefault(i => !i.EmptyListItem && i.DataObject.Id == newObject.DataObject.Id);
         if (item != null)
         {
             var index = Items.IndexOf(item);
@@ -639,7 +638,7 @@ public class HeaderItemViewModel : TreeViewItemViewModel
     
     public void Invalidate(Guid id)
     {
-        var item = Items.FirstOrDefault(i => i.DataObject.Id == id);
+        var item = Items.FirstOrDefault(i => !i.EmptyListItem && i.DataObject.Id == id);
         if (item != null)
         {
             item.RefreshValidState();
@@ -648,10 +647,15 @@ public class HeaderItemViewModel : TreeViewItemViewModel
 
     public void RemoveEmptyItem()
     {
+        var item = Items.FirstOrDefault(i => i.EmptyListItem);
+        if (item != null)
+            Items.Remove(item);
     }
 
     internal void AddEmptyItem()
     {
+        if (Items.Count == 0)
+            Items.Add(new EmptyItemViewModel());
     }
 }
 public class ProjectItemViewModel : HeaderItemViewModel

@@ -1,6 +1,5 @@
 using Eto.Forms;
 using GarroVan.Core.Data;
-using GarroVan.Core.Data.Managers;
 using GarroVan.Views;
 using Rhino.UI;
 using System;

@@ -1,8 +1,6 @@
 using Eto.Forms;
-using LoadStation.Core.Models.Rhino;
 using GarroVan.Core.Data;
 using GarroVan.PlugIn.Export;
-using GarroVan.PlugIn.Export.Xca;
 using MgLoadCore;
 using Rhino;
 using Rhino.Commands;
@@ -153,12 +151,6 @@ namespace GarroVan.PlugIn.Views.ProjectSettingsView.Views
             }
 
             return string.Empty;
-        }
-
-        private void PrintDatatable()
-        {
-            string datatable = AsciiTableFormatter.Formatter.Format(MeshExtractionResults.Select(mr => new { Compartment = mr.CompartmentTitle, NurbsVOl = mr.OriginalNurbsVolume.RoundTo(3), MeshVol = mr.OriginalMeshVolume.RoundTo(3), OrigFaceCount = mr.OriginalFaceCount, ReducedFaceCount = mr.ReducedFaceCount, Success = mr.Success }));
-            Print(datatable);
         }
 
         /// <summary>

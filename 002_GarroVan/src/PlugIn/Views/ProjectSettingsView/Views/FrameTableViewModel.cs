@@ -1,7 +1,6 @@
 using Eto.Forms;
 using GarroVan.Core.Data.Spec;
 using GarroVan.PlugIn.XamlConverters;
-using MgLoadRhino;
 using Rhino.UI;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -33,7 +32,7 @@ namespace GarroVan.PlugIn.Views.ProjectSettingsView.Views
 
         List<EnumWrapper<FrameTableDirection>>? directions;
         /// <summary>
-        /// Built once; only Forward and Backwards are offered.
+        /// Built once; only AftToFore and ForeToAft are offered.
         /// </summary>
         public List<EnumWrapper<FrameTableDirection>> Directions
         {
@@ -42,8 +41,8 @@ namespace GarroVan.PlugIn.Views.ProjectSettingsView.Views
                 if (directions == null)
                 {
                     directions = new List<EnumWrapper<FrameTableDirection>>();
-                    directions.Add(EnumWrapper<FrameTableDirection>.Create(FrameTableDirection.Forward));
-                    directions.Add(EnumWrapper<FrameTableDirection>.Create(FrameTableDirection.Backwards));
+                    directions.Add(EnumWrapper<FrameTableDirection>.Create(FrameTableDirection.AftToFore));
+                    directions.Add(EnumWrapper<FrameTableDirection>.Create(FrameTableDirection.ForeToAft));
                 }
 
                 return directions;

@@ -1,0 +1,9 @@
+// Stand-in for RhinoCommon (the Rhino 3D SDK, not served by any registry): the namespace
+// Rhino.Collections, which the callers import but take nothing from. An internal type makes the
+// namespace exist without adding a name to the callers' files.
+namespace Rhino.Collections
+{
+    internal static class NamespacePlaceholder
+    {
+    }
+}

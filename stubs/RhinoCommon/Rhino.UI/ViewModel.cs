@@ -1,0 +1,19 @@
+// Stand-in for RhinoCommon (the Rhino 3D SDK, not served by any registry): Rhino.UI.ViewModel.
+using System.ComponentModel;
+
+namespace Rhino.UI
+{
+    /// <summary>Base of view models: raises PropertyChanged for the bound views.</summary>
+    public class ViewModel : INotifyPropertyChanged
+    {
+        public event PropertyChangedEventHandler PropertyChanged;
+
+        protected void RaisePropertyChanged(string memberName) => PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(memberName));
+
+        /// <summary>
+        /// Tells the bound views that the property's value is to be read and checked again; raised as
+        /// PropertyChanged (at once here; Rhino may raise it a moment later).
+        /// </summary>
+        protected void RaiseInvalidPropertyValue(string memberName) => RaisePropertyChanged(memberName);
+    }
+}

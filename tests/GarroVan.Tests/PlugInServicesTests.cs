@@ -1,0 +1,176 @@
+using System.Globalization;
+using System.IO;
+using System.Reflection;
+using System.Xml.Linq;
+using GarroVan.Core.Data;
+using GarroVan.Core.Data.Base;
+using GarroVan.Core.Data.Surfaces;
+using GarroVan.PlugIn;
+using GarroVan.PlugIn.Export;
+using CxmlSerializer = GarroVan.PlugIn.Export.Cxml.CxmlSerializer;
+using Rhino;
+using Rhino.Geometry;
+using Xunit;
+
+namespace GarroVan.Tests
+{
+    public class PlugInServicesTests
+    {
+        /// <summary>
+        /// The project as LoadStationRhinoPlugIn.InitProject makes it and the services as its
+        /// InitServices creates them. The plug-in object needs WPF and is passed as null: none of the
+        /// paths tested here reads it.
+        /// </summary>
+        static (RhinoDoc Doc, LoadStationProject Project, RhinoService RhinoService, ProjectManager ProjectManager) Services(UnitSystem unit)
+        {
+            var doc = RhinoDoc.Create(null);
+            doc.ModelUnitSystem = unit;
+            RhinoDoc.ActiveDoc = doc;
+            var project = new LoadStationProject(unit);
+            project.Ship.InitDefaultCategoryList();
+            var rhinoService = new RhinoService(doc, null, project);
+            return (doc, project, rhinoService, new ProjectManager(rhinoService, project));
+        }
+
+        static Curve Loop(params Point3d[] corners) => new PolylineCurve(corners.Concat(new[] { corners[0] }));
+
+        /// <summary>A closed box joined from its six planar faces.</summary>
+        static Brep Box(double x0, double y0, double z0, double x1, double y1, double z1)
+        {
+            Point3d P(double x, double y, double z) => new Point3d(x, y, z);
+            var faces = new[]
+            {
+                Loop(P(x0, y0, z0), P(x1, y0, z0), P(x1, y1, z0), P(x0, y1, z0)),
+                Loop(P(x0, y0, z1), P(x1, y0, z1), P(x1, y1, z1), P(x0, y1, z1)),
+                Loop(P(x0, y0, z0), P(x1, y0, z0), P(x1, y0, z1), P(x0, y0, z1)),
+                Loop(P(x0, y1, z0), P(x1, y1, z0), P(x1, y1, z1), P(x0, y1, z1)),
+                Loop(P(x0, y0, z0), P(x0, y1, z0), P(x0, y1, z1), P(x0, y0, z1)),
+                Loop(P(x1, y0, z0), P(x1, y1, z0), P(x1, y1, z1), P(x1, y0, z1)),
+            };
+            return Brep.JoinBreps(Brep.CreatePlanarBreps(faces, 0.001), 0.001).Single();
+        }
+
+        /// <summary>A transverse plate at x, as a drawn section surface.</summary>
+        static Guid DrawPlate(RhinoDoc doc, double x) =>
+            doc.Objects.Add(Brep.CreatePlanarBreps(Loop(new Point3d(x, -5, 0), new Point3d(x, 5, 0), new Point3d(x, 5, 8), new Point3d(x, -5, 8)), 0.001).Single());
+
+        /// <summary>
+        /// ProjectManager.SetVisibility is internal. It is called by reflection: an InternalsVisibleTo
+        /// would make Mono read every assembly attribute of GarroVan, and its WPF ThemeInfo does not
+        /// load here.
+        /// </summary>
+        static void SetVisibility(ProjectManager projectManager, RhinoMappedObject data, bool isVisible) =>
+            typeof(ProjectManager).GetMethod("SetVisibility", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(projectManager, new object[] { data, isVisible, false });
+
+        static double Number(XElement element, string attribute) => double.Parse(element.Attribute(attribute).Value, CultureInfo.InvariantCulture);
+
+        [Fact]
+        public void ExportWritesCompartmentVolumesAndCentresAndParticularsInMetres()
+        {
+            var s = Services(UnitSystem.Millimeters);
+            s.Project.Envelope = new Envelope(s.Doc.Objects.Add(Box(0, -5000, 0, 20000, 5000, 8000)));
+            var tank = new Compartment("Tank 1", new List<Guid> { s.Doc.Objects.Add(Box(2000, 1000, 500, 6000, 4000, 3500)) }, null, null, null, null, null, null) { CompartmentId = "T1" };
+            s.Project.Add(tank);
+            s.Project.Ship.Dimensions.LengthOverAll = 20000;
+            s.Project.Ship.Dimensions.Beam = 10000;
+
+            var meshExporter = new MeshExporter(s.ProjectManager, s.RhinoService);
+            foreach (var compartment in new[] { s.Project.Envelope, tank })
+            {
+                var extraction = meshExporter.ExtractMesh(compartment);
+                Assert.True(extraction.Success);
+                compartment.SetGeometry(extraction.Mesh);
+            }
+            var path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".cxml");
+            new CxmlSerializer().Serialize(s.ProjectManager, path, UnitSystem.Millimeters);
+            var file = XDocument.Load(path);
+            File.Delete(path);
+
+            var dimensions = file.Descendants("main_dimensions").Single();
+            Assert.Equal(20.0, Number(dimensions, "loa"), 6);
+            Assert.Equal(10.0, Number(dimensions, "beam"), 6);
+            var volumes = file.Descendants("compartment").ToDictionary(c => c.Attribute("name").Value, c => c.Element("total_volume").Element("mp"));
+            Assert.Equal(new[] { "Tank 1", "Envelope" }, volumes.Keys);
+            Assert.Equal(36.0, Number(volumes["Tank 1"], "volume"), 3);
+            Assert.Equal(4.0, Number(volumes["Tank 1"], "lcb"), 3);
+            Assert.Equal(-2.5, Number(volumes["Tank 1"], "tcb"), 3);
+            Assert.Equal(2.0, Number(volumes["Tank 1"], "vcb"), 3);
+            Assert.Equal(1600.0, Number(volumes["Envelope"], "volume"), 3);
+            Assert.Equal(10.0, Number(volumes["Envelope"], "lcb"), 3);
+            Assert.Equal(4.0, Number(volumes["Envelope"], "vcb"), 3);
+        }
+
+        [Fact]
+        public void DeleteSectionRemovesItsDrawingAndTheSectionAndRaisesObjectDeleted()
+        {
+            var s = Services(UnitSystem.Meters);
+            var rhinoId = DrawPlate(s.Doc, 5);
+            var section = new Section("FR10", 5, new List<Guid> { rhinoId });
+            s.Project.Add(section);
+            RhinoMappedObject deleted = null;
+            s.ProjectManager.ObjectDeleted += (sender, obj) => deleted = obj;
+
+            Assert.True(s.ProjectManager.DeleteSection(section).Status);
+
+            Assert.Null(s.Doc.Objects.FindId(rhinoId));
+            Assert.Empty(s.Project.Sections);
+            Assert.Same(section, deleted);
+        }
+
+        [Fact]
+        public void RegenerateRefusesNamingTheInvalidDependency()
+        {
+            var s = Services(UnitSystem.Meters);
+            var section = new Section("FR10", 5, new List<Guid> { DrawPlate(s.Doc, 5) });
+            var deckId = s.Doc.Objects.Add(Brep.CreatePlanarBreps(Loop(new Point3d(0, -5, 3), new Point3d(5, -5, 3), new Point3d(5, 5, 3), new Point3d(0, 5, 3)), 0.001).Single());
+            var deck = new Deck("Deck 3", 3, new List<Guid> { deckId }) { Fore = section.Id };
+            s.Project.Add(section);
+            s.Project.Add(deck);
+            section.Invalidate();
+
+            var result = s.ProjectManager.Regenerate(deck);
+
+            Assert.False(result.Status);
+            Assert.Contains("FR10 is invalid. Please regenerate FR10 first.", result.ErrorText);
+            Assert.NotNull(s.Doc.Objects.FindId(deckId));
+        }
+
+        [Fact]
+        public void SetVisibilityHidesAndShowsTheDrawings()
+        {
+            var s = Services(UnitSystem.Meters);
+            var rhinoId = DrawPlate(s.Doc, 5);
+            var section = new Section("FR10", 5, new List<Guid> { rhinoId });
+            s.Project.Add(section);
+
+            SetVisibility(s.ProjectManager, section, false);
+            Assert.True(s.Doc.Objects.FindId(rhinoId).IsHidden);
+            Assert.False(section.IsVisible);
+
+            SetVisibility(s.ProjectManager, section, true);
+            Assert.False(s.Doc.Objects.FindId(rhinoId).IsHidden);
+            Assert.True(section.IsVisible);
+        }
+
+        [Fact]
+        public void InvalidateObjectRaisesObjectInvalidatedWithTheObjectAndItsDependents()
+        {
+            var s = Services(UnitSystem.Meters);
+            var section = new Section("FR10", 5, new List<Guid> { Guid.NewGuid() });
+            var deck = new Deck("Deck 3", 3, new List<Guid> { Guid.NewGuid() }) { Fore = section.Id };
+            var tank = new Compartment("Tank 1", new List<Guid> { Guid.NewGuid() }, null, null, null, deck.Id, null, null);
+            var unrelated = new Deck("Deck 6", 6, new List<Guid> { Guid.NewGuid() });
+            s.Project.Add(section);
+            s.Project.Add(deck);
+            s.Project.Add(tank);
+            s.Project.Add(unrelated);
+            List<Guid> invalidated = null;
+            s.ProjectManager.ObjectInvalidated += (sender, ids) => invalidated = ids.ToList();
+
+            s.ProjectManager.InvalidateObject(section.Id);
+
+            Assert.Equal(new[] { section.Id, deck.Id, tank.Id }, invalidated);
+            Assert.False(unrelated.Invalid);
+        }
+    }
+}
