@@ -8,7 +8,19 @@ namespace MahApps.Metro.Controls
     {
         public static readonly DependencyProperty IsOnProperty =
             DependencyProperty.Register(nameof(IsOn), typeof(bool), typeof(ToggleSwitch),
-                new FrameworkPropertyMetadata(false, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, (d, e) => ((ToggleSwitch)d).IsChecked = (bool)e.NewValue));
+                new FrameworkPropertyMetadata(false, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, OnIsOnChanged));
+
+        /// <summary>
+        /// Raised when IsOn changes.
+        /// </summary>
+        public event RoutedEventHandler Toggled;
+
+        static void OnIsOnChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            var toggleSwitch = (ToggleSwitch)d;
+            toggleSwitch.IsChecked = (bool)e.NewValue;
+            toggleSwitch.Toggled?.Invoke(toggleSwitch, new RoutedEventArgs());
+        }
 
         public bool IsOn
         {

@@ -8,9 +8,6 @@ namespace GarroVan.PlugIn.CustomControls
     /// </summary>
     public partial class BoundrySelection : UserControl
     {
-        /// <summary>
-        /// Empty panel; the constructor only loads the XAML, which defines no child elements.
-        /// </summary>
         public BoundrySelection()
         {
             InitializeComponent();

@@ -90,9 +90,8 @@ namespace GarroVan.PlugIn.CustomControls
             ntb.GotMouseCapture += NumericUpDown_GotMouseCapture;
             ntb.PreviewMouseWheel += Ntb_PreviewMouseWheel;
 
-            // The switch is looked up but no handler is attached, so DefaultSwitch_Checked does
-            // not run from here.
             var defaultSwitch = (ToggleSwitch)Template.FindName("defaultSwitch", this);
+            defaultSwitch.Toggled += DefaultSwitch_Checked;
         }
 
         private void DefaultSwitch_Checked(object sender, RoutedEventArgs e)
