@@ -71,8 +71,9 @@ namespace GarroVan.Views
 
         private void Instance_EnvelopeSelected(object sender, EventArgs e)
         {
-            if (!this.outlineViewIsVisible)
-                this.ShowOutlineView();
+            // A changed envelope builds the outline again, so its envelope row is the new one.
+            this.outlineViewIsVisible = false;
+            this.ShowOutlineView();
         }
 
         private void Logout()

@@ -612,7 +612,7 @@ public class HeaderItemViewModel : TreeViewItemViewModel
     {
         // Matches by Equals on the data object, not by Id. The handler is detached before removal
         // so the header no longer reacts to a dropped item.
-        var item = Items.FirstOrDefault(i => !i.EmptyListItem && i.DataObject.Equals(obj));
+        var item = Items.FirstOrDefault(i => i.DataObject.Equals(obj));
         if (item != null)
         {
             item.PropertyChanged -= Surface_PropertyChanged;
@@ -626,7 +626,7 @@ public class HeaderItemViewModel : TreeViewItemViewModel
     /// </summary>
     public void Replace(TreeViewItemViewModel newObject)
     {
-        var item = Items.FirstOrDefault(i => !i.EmptyListItem && i.DataObject.Id == newObject.DataObject.Id);
+        var item = Items.FirstOrDefault(i => i.DataObject.Id == newObject.DataObject.Id);
         if (item != null)
         {
             var index = Items.IndexOf(item);
@@ -638,7 +638,7 @@ public class HeaderItemViewModel : TreeViewItemViewModel
     
     public void Invalidate(Guid id)
     {
-        var item = Items.FirstOrDefault(i => !i.EmptyListItem && i.DataObject.Id == id);
+        var item = Items.FirstOrDefault(i => i.DataObject.Id == id);
         if (item != null)
         {
             item.RefreshValidState();
@@ -647,15 +647,10 @@ public class HeaderItemViewModel : TreeViewItemViewModel
 
     public void RemoveEmptyItem()
     {
-        var item = Items.FirstOrDefault(i => i.EmptyListItem);
-        if (item != null)
-            Items.Remove(item);
     }
 
     internal void AddEmptyItem()
     {
-        if (Items.Count == 0)
-            Items.Add(new EmptyItemViewModel());
     }
 }
 public class ProjectItemViewModel : HeaderItemViewModel
