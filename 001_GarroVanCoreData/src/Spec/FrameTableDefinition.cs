@@ -72,8 +72,8 @@ namespace GarroVan.Core.Data.Spec
             {
                 var position = OriginToZero;
                 // In ForeToAft the positions decrease as frame numbers rise, and the loop runs
-                // until they pass -aftExtend.
-                var extend = -aftExtend;
+                // until they pass aftExtend.
+                var extend = aftExtend;
                 var minFrame = FrameSpacing.Min(x => x.FrameNo);
 
                 var frameNo = 1;
@@ -118,9 +118,9 @@ namespace GarroVan.Core.Data.Spec
             }
             else
             {
-                // Negative frames use the negative entry of largest magnitude at or beyond them,
-                // so a frame of -3 with entries -2 and -5 takes the spacing of -5.
-                var lowerAvailableFrameNo = -FrameSpacing.Where(x => x.FrameNo < 0 && Math.Abs(x.FrameNo) >= Math.Abs(frameNo)).Max(x => Math.Abs(x.FrameNo));
+                // Negative frames use the nearest negative entry at or beyond them, so a frame of
+                // -3 with entries -2, -5 and -10 takes the spacing of -5.
+                var lowerAvailableFrameNo = -FrameSpacing.Where(x => x.FrameNo < 0 && Math.Abs(x.FrameNo) >= Math.Abs(frameNo)).Min(x => Math.Abs(x.FrameNo));
                 return FrameSpacing.FirstOrDefault(x => x.FrameNo.Equals(lowerAvailableFrameNo)).Spacing;
             }
         }

@@ -219,25 +219,25 @@ namespace GarroVan.PlugIn.RhinoHelpers
                             }
                             break;
                         case GeometryBoundrySide.Starboard:
-                            if (bbox.Min.Y >= boundry.Surface!.Position)
-                            {
-                                return false;
-                            }
-                            break;
-                        case GeometryBoundrySide.Port:
                             if (bbox.Max.Y <= boundry.Surface!.Position)
                             {
                                 return false;
                             }
                             break;
+                        case GeometryBoundrySide.Port:
+                            if (bbox.Min.Y >= boundry.Surface!.Position)
+                            {
+                                return false;
+                            }
+                            break;
                         case GeometryBoundrySide.Bottom:
-                            if (bbox.Min.Z >= boundry.Surface!.Position)
+                            if (bbox.Max.Z <= boundry.Surface!.Position)
                             {
                                 return false;
                             }
                             break;
                         case GeometryBoundrySide.Top:
-                            if (bbox.Max.Z <= boundry.Surface!.Position)
+                            if (bbox.Min.Z >= boundry.Surface!.Position)
                             {
                                 return false;
                             }

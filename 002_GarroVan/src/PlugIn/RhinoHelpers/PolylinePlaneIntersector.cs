@@ -28,7 +28,7 @@ namespace GarroVan.PlugIn.RhinoHelpers
                 var markP1 = marks[i];
                 var markP2 = marks[i + 1];
 
-                point3d = plane.LineIntersection(new Point3D(markP1.X, markP1.Y, markP1.Z), new Point3D(markP2.X, markP2.Y, markP2.Z));
+                point3d = plane.LineSegmentIntersection(new Point3D(markP1.X, markP1.Y, markP1.Z), new Point3D(markP2.X, markP2.Y, markP2.Z));
                 if (point3d.HasValue)
                 {
                     break;
