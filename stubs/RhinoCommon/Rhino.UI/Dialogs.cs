@@ -1,17 +1,19 @@
 // Stand-in for RhinoCommon (the Rhino 3D SDK, not served by any registry): Rhino.UI.Dialogs and the
 // ShowMessage enums.
+using System.Windows.Forms;
+
 namespace Rhino.UI
 {
     public static class Dialogs
     {
         /// <summary>
-        /// There is no user here to answer a message box: the message goes to the command line and
-        /// the answer is No.
+        /// Asks the user with a Windows Forms message box; the answer is Yes only when the user
+        /// answers Yes.
         /// </summary>
         public static ShowMessageResult ShowMessage(string message, string title, ShowMessageButton buttons, ShowMessageIcon icon)
         {
-            RhinoApp.WriteLine($"{title}: {message}");
-            return ShowMessageResult.No;
+            var answer = MessageBox.Show(message, title, (MessageBoxButtons)buttons, (MessageBoxIcon)icon);
+            return answer == DialogResult.Yes ? ShowMessageResult.Yes : ShowMessageResult.No;
         }
     }
 
