@@ -68,8 +68,7 @@ namespace GarroVan.PlugIn.Views.ProjectSettingsView.Views
                         }
 
                         MeshExtractionResults = new List<MeshExtractionResult>();
-                        // Times out after 600 seconds; the token is only handed to the progress
-                        // display, so the serializer itself never sees it.
+                        // Times out after 600 seconds; the mesh extraction stops at the token.
                         CancellationTokenSource cancellationTokenSource = new CancellationTokenSource(TimeSpan.FromSeconds(600));
 
                         RaisePropertyChanged(nameof(MeshExtractionResults));
@@ -82,8 +81,8 @@ namespace GarroVan.PlugIn.Views.ProjectSettingsView.Views
 
                         try
                         {
-                            // The serializer runs off the UI thread; Print touches TextOutput from
-                            // this worker.
+                            // The extraction and the serializer run off the UI thread; Print
+                            // touches TextOutput from this worker.
                             await Task.Run(() =>
                            {
                                try
@@ -93,7 +92,8 @@ namespace GarroVan.PlugIn.Views.ProjectSettingsView.Views
                                    // The file name comes from the document name with ".cxml", e.g.
                                    // "Hull.3dm" becomes "Hull.cxml" in the chosen folder.
                                    string outputFilePath = Path.Combine(outputFolder, Path.GetFileNameWithoutExtension(LoadStationRhinoPlugIn.Instance.GetDocumentFileName()) + ".cxml");
-                                   serializer.Serialize(projectManager, outputFilePath ,Rhino.RhinoDoc.ActiveDoc.ModelUnitSystem);
+                                   MeshExtractionResults = new MeshExporter(projectManager, rhinoService).Export(progressReporter, cancellationTokenSource.Token);
+                                   serializer.Serialize(projectManager, MeshExtractionResults, outputFilePath ,Rhino.RhinoDoc.ActiveDoc.ModelUnitSystem);
                                    Print("Saved cxml file to " + outputFilePath);
                                    Print("SUCCESS.");
 
