@@ -93,17 +93,9 @@ namespace GarroVan.Core.Data
 
         public override void Scale(double scaleFactor)
         {
-            // Volume scales with the cube of length, e.g. a factor of 10 turns 2 into 2000.
+            // Volume scales with the cube of length, e.g. a factor of 10 turns 2 into 2000. The
+            // mesh positions are in metres whatever the model unit, so they stay.
             Volume *= Math.Pow(scaleFactor, 3);
-
-            for (int i = 0; i < Positions.Count; i++)
-            {
-                var pos = this.Positions[i];
-                this.Positions[i] = new MgLoadCore.Geometry.Point3D(pos.X * scaleFactor, pos.Y * scaleFactor, pos.Z * scaleFactor);
-            }
-
-            // Cleared so the Geometry getter rebuilds triangles from the scaled positions.
-            geometry = null;
         }
 
         public void SetGeometry(Geometry3D geometry)

@@ -17,23 +17,9 @@ namespace GarroVan.Core.Data
         {
         }
 
+        /// <summary>
+        /// Kept in metres, so a unit change leaves it as it is.
+        /// </summary>
         public HydrostaticTable HydrostaticTable { get; set; }
-
-        public override void Scale(double scaleFactor)
-        {
-            // The base scales volume and mesh positions; the draught range and trim are lengths
-            // and scale linearly.
-            base.Scale(scaleFactor);
-
-            if (HydrostaticTable != null)
-            {
-                HydrostaticTable.DraughtFrom *= scaleFactor;
-                HydrostaticTable.DraughtTo *= scaleFactor;
-                HydrostaticTable.DraughtStep *= scaleFactor;
-                HydrostaticTable.Trim *= scaleFactor;
-            }
-
-
-        }
     }
 }

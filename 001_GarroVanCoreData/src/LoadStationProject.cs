@@ -288,8 +288,7 @@ namespace GarroVan.Core.Data
             if (Unit == newUnit)
                 return false;
             double scaleFactor = scale ?? RhinoMath.UnitScale(Unit, newUnit);
-            // Envelope has no null check here, so a project without one cannot change units.
-            Envelope.Scale(scaleFactor);
+            Envelope?.Scale(scaleFactor);
 
             Ship.Specification.Scale(scaleFactor);
             Ship.Dimensions.Scale(scaleFactor);

@@ -1,12 +1,17 @@
 using System.Globalization;
 using System.IO;
 using System.Reflection;
+using System.Runtime.Serialization;
+using System.Threading;
 using System.Xml.Linq;
 using GarroVan.Core.Data;
 using GarroVan.Core.Data.Base;
 using GarroVan.Core.Data.Surfaces;
 using GarroVan.PlugIn;
 using GarroVan.PlugIn.Export;
+using GarroVan.PlugIn.RhinoHelpers;
+using GarroVan.PlugIn.Views.CompartmentInfo;
+using GarroVan.PlugIn.Views.EnvelopeInfo;
 using CxmlSerializer = GarroVan.PlugIn.Export.Cxml.CxmlSerializer;
 using Rhino;
 using Rhino.Geometry;
@@ -30,6 +35,29 @@ namespace GarroVan.Tests
             project.Ship.InitDefaultCategoryList();
             var rhinoService = new RhinoService(doc, null, project);
             return (doc, project, rhinoService, new ProjectManager(rhinoService, project));
+        }
+
+        /// <summary>
+        /// The plug-in as Rhino loads it, made without its constructor (which needs WPF) and set as
+        /// Instance, with its services created as its first Idle creates them.
+        /// </summary>
+        static LoadStationRhinoPlugIn PlugIn(UnitSystem unit)
+        {
+            var doc = RhinoDoc.Create(null);
+            doc.ModelUnitSystem = unit;
+            RhinoDoc.ActiveDoc = doc;
+            var plugIn = (LoadStationRhinoPlugIn)FormatterServices.GetUninitializedObject(typeof(LoadStationRhinoPlugIn));
+            typeof(LoadStationRhinoPlugIn).GetProperty(nameof(LoadStationRhinoPlugIn.Instance)).SetValue(null, plugIn);
+            plugIn.InitServices();
+            return plugIn;
+        }
+
+        /// <summary>The hull drawn, selected and picked as the envelope.</summary>
+        static Envelope SelectEnvelope(LoadStationRhinoPlugIn plugIn, Brep hull)
+        {
+            RhinoDoc.ActiveDoc.Objects.FindId(RhinoDoc.ActiveDoc.Objects.Add(hull)).Select(true);
+            Assert.True(plugIn.ProjectManager.SelectEnvelope().Status);
+            return plugIn.Project.Envelope;
         }
 
         static Curve Loop(params Point3d[] corners) => new PolylineCurve(corners.Concat(new[] { corners[0] }));
@@ -74,15 +102,15 @@ namespace GarroVan.Tests
             s.Project.Ship.Dimensions.LengthOverAll = 20000;
             s.Project.Ship.Dimensions.Beam = 10000;
 
+            // The envelope's mesh is stored, as after its selection; the tank's is not.
             var meshExporter = new MeshExporter(s.ProjectManager, s.RhinoService);
-            foreach (var compartment in new[] { s.Project.Envelope, tank })
-            {
-                var extraction = meshExporter.ExtractMesh(compartment);
-                Assert.True(extraction.Success);
-                compartment.SetGeometry(extraction.Mesh);
-            }
+            s.Project.Envelope.SetGeometry(meshExporter.ExtractMesh(s.Project.Envelope).Mesh);
+            Assert.Null(tank.Geometry);
+
+            // As ExportViewModel.Export does.
+            var meshes = meshExporter.Export(new Progress<string>(), CancellationToken.None);
             var path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".cxml");
-            new CxmlSerializer().Serialize(s.ProjectManager, path, UnitSystem.Millimeters);
+            new CxmlSerializer().Serialize(s.ProjectManager, meshes, path, UnitSystem.Millimeters);
             var file = XDocument.Load(path);
             File.Delete(path);
 
@@ -98,6 +126,85 @@ namespace GarroVan.Tests
             Assert.Equal(1600.0, Number(volumes["Envelope"], "volume"), 3);
             Assert.Equal(10.0, Number(volumes["Envelope"], "lcb"), 3);
             Assert.Equal(4.0, Number(volumes["Envelope"], "vcb"), 3);
+        }
+
+        [Fact]
+        public void SelectEnvelopeTakesTheHullSelectedBeforehandLocksItAndBuildsItsMesh()
+        {
+            var plugIn = PlugIn(UnitSystem.Millimeters);
+            var hullId = RhinoDoc.ActiveDoc.Objects.Add(Box(0, -5000, 0, 20000, 5000, 8000));
+            var selected = 0;
+            plugIn.EnvelopeSelected += (sender, e) => selected++;
+
+            var nothingSelected = plugIn.ProjectManager.SelectEnvelope();
+            Assert.False(nothingSelected.Status);
+            Assert.Contains("No object selected", nothingSelected.ErrorText);
+            Assert.Null(plugIn.Project?.Envelope);
+
+            RhinoDoc.ActiveDoc.Objects.FindId(hullId).Select(true);
+            Assert.True(plugIn.ProjectManager.SelectEnvelope().Status);
+
+            Assert.Equal(new[] { hullId }, plugIn.Project.Envelope.RhinoIds);
+            Assert.True(RhinoDoc.ActiveDoc.Objects.FindId(hullId).IsLocked);
+            Assert.Equal(1600.0, plugIn.Project.Envelope.Geometry.Volume.Value, 3);
+            Assert.Equal(1, selected);
+        }
+
+        [Fact]
+        public void HullHydrostaticsWithTrimAreComputedInMetresInAMillimetreDocument()
+        {
+            var plugIn = PlugIn(UnitSystem.Millimeters);
+            var envelope = SelectEnvelope(plugIn, Box(0, -5000, 0, 20000, 5000, 8000));
+            plugIn.Project.Ship.Dimensions.LengthBetweenPerpendiculars = 20000;
+            var viewModel = new EnvelopeInfoViewViewModel(envelope, plugIn.ProjectManager, plugIn.RhinoService)
+            {
+                DraughtFrom = 3000, DraughtTo = 3000, DraughtStep = 1000, Trim = 1000
+            };
+
+            viewModel.CalculateCalibration();
+
+            // 3.5 m aft and 2.5 m fore on the 20 x 10 m box.
+            var row = Assert.Single(viewModel.Rows);
+            Assert.Equal(3.0, row.Draught, 9);
+            Assert.Equal(600.0, row.Volume, 3);
+            Assert.Equal(615.0, row.Displacement, 3);
+            Assert.Equal(9.4444, row.LCB, 4);
+            Assert.Equal(1.5139, row.VCB, 4);
+
+            var stored = envelope.HydrostaticTable;
+            string error = null;
+            viewModel.ShowErrorMessage += (sender, message) => error = message;
+            viewModel.DraughtStep = 0;
+            viewModel.CalculateCalibration();
+
+            Assert.Equal("Draught step must be greater than zero.", error);
+            Assert.Same(stored, envelope.HydrostaticTable);
+            Assert.Same(row, Assert.Single(viewModel.Rows));
+        }
+
+        [Fact]
+        public void TankCalibrationGivesTheVolumeBelowEachSoundingAndReopensInModelUnits()
+        {
+            var plugIn = PlugIn(UnitSystem.Millimeters);
+            SelectEnvelope(plugIn, Box(0, -5000, 0, 20000, 5000, 8000));
+            plugIn.Project.Ship.Dimensions.LengthBetweenPerpendiculars = 20000;
+            var tank = new Compartment("Tank 1", new List<Guid> { RhinoDoc.ActiveDoc.Objects.Add(Box(2000, 1000, 500, 6000, 4000, 3500)) }, null, null, null, null, null, null);
+            plugIn.Project.Add(tank);
+            tank.SetGeometry(new MeshExporter(plugIn.ProjectManager, plugIn.RhinoService).ExtractMesh(tank).Mesh);
+            var viewModel = new CompartmentInfoViewViewModel(tank, plugIn.ProjectManager, plugIn.RhinoService)
+            {
+                SoundingFrom = 0, SoundingTo = 3000, SoundingStep = 1000, Trim = 1000
+            };
+
+            viewModel.CalculateCalibration();
+
+            // The 4 x 3 x 3 m tank with 1 m trim over the 20 m ship: the level falls 0.2 m along
+            // the tank, so a wedge of 0.3 m3 lies below sounding 0 and above sounding 3.
+            Assert.Equal(new[] { 0.0, 1.0, 2.0, 3.0 }, viewModel.Rows.Select(r => Math.Round(r.Sounding, 9)));
+            Assert.Equal(new[] { 0.3, 12.0, 24.0, 35.7 }, viewModel.Rows.Select(r => Math.Round(r.Volume, 3)));
+
+            var reopened = new CompartmentInfoViewViewModel(tank, plugIn.ProjectManager, plugIn.RhinoService);
+            Assert.Equal(new[] { 0.0, 3000.0, 1000.0, 1000.0 }, new[] { reopened.SoundingFrom, reopened.SoundingTo, reopened.SoundingStep, reopened.Trim }.Select(v => Math.Round(v, 6)));
         }
 
         [Fact]
@@ -150,6 +257,24 @@ namespace GarroVan.Tests
             SetVisibility(s.ProjectManager, section, true);
             Assert.False(s.Doc.Objects.FindId(rhinoId).IsHidden);
             Assert.True(section.IsVisible);
+        }
+
+        [Fact]
+        public void AContourIsInterpolatedOnTheSegmentThatCrossesTheHeight()
+        {
+            var section = new Section("FR10", 5, new List<Guid> { Guid.NewGuid() });
+            var contour = new Contour
+            {
+                Position = 1,
+                Details = new List<OffsetPoint> { new OffsetPoint { Position = 0, Offset = 0 }, new OffsetPoint { Position = 6, Offset = 1 }, new OffsetPoint { Position = 9, Offset = 2 } }
+            };
+            var marks = contour.GetPoint3dList(section).ToList();
+
+            var point = PolylinePlaneIntersector.GetPointAtZ(marks, 7.5);
+
+            Assert.Equal(6.5, point.Value.X, 9);
+            Assert.Equal(1.0, point.Value.Y, 9);
+            Assert.Null(PolylinePlaneIntersector.GetPointAtZ(marks, 10));
         }
 
         [Fact]

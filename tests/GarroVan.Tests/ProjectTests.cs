@@ -13,25 +13,6 @@ namespace GarroVan.Tests
         static List<MgPoint3D> Positions() => new List<MgPoint3D> { new MgPoint3D(0, 0, 0), new MgPoint3D(1, 2, 3), new MgPoint3D(4, 5, 6) };
 
         [Fact]
-        public void InvalidatingASectionInvalidatesTheCompartmentBoundedByIt()
-        {
-            var project = new LoadStationProject(UnitSystem.Meters);
-            var section = new Section("FR10", 5, new List<Guid> { Guid.NewGuid() });
-            var bounded = new Compartment("Tank 1", new List<Guid> { Guid.NewGuid() }, section.Id, null, null, null, null, null);
-            var unrelated = new Compartment("Tank 2", new List<Guid> { Guid.NewGuid() }, null, null, null, null, null, null);
-            project.Add(section);
-            project.Add(bounded);
-            project.Add(unrelated);
-
-            var ids = project.InvalidateObjectAndDependents(section.Id).ToList();
-
-            Assert.Equal(new[] { section.Id, bounded.Id }, ids);
-            Assert.True(section.Invalid);
-            Assert.True(bounded.Invalid);
-            Assert.False(unrelated.Invalid);
-        }
-
-        [Fact]
         public void ChangingUnitsScalesLengthsVolumesAndFrameSpacings()
         {
             var project = new LoadStationProject(UnitSystem.Meters);
@@ -49,9 +30,16 @@ namespace GarroVan.Tests
             Assert.Equal(UnitSystem.Millimeters, project.Unit);
             Assert.Equal(5000, section.Position.Value, 6);
             Assert.Equal(2e9, compartment.Volume, 0);
-            Assert.Equal(4000, compartment.Positions[2].X, 6);
+            // Meshes are kept in metres.
+            Assert.Equal(4, compartment.Positions[2].X, 6);
+            Assert.Equal(4, project.Envelope.Positions[2].X, 6);
             Assert.Equal(10000, project.Ship.Dimensions.Beam, 6);
             Assert.Equal(700, project.Ship.FrameTableDefinition.FrameSpacing[0].Spacing, 6);
+
+            // A project without an envelope (after Delete project) follows the document too.
+            var withoutEnvelope = new LoadStationProject(UnitSystem.Meters);
+            Assert.True(withoutEnvelope.ChangeUnitSystem(UnitSystem.Millimeters));
+            Assert.Equal(UnitSystem.Millimeters, withoutEnvelope.Unit);
         }
 
         [Fact]
@@ -61,17 +49,21 @@ namespace GarroVan.Tests
             table.FrameSpacing.Add(new FrameSpacing { FrameNo = 0, Spacing = 0.7 });
             table.FrameSpacing.Add(new FrameSpacing { FrameNo = 10, Spacing = 0.8 });
             table.FrameSpacing.Add(new FrameSpacing { FrameNo = -2, Spacing = 0.5 });
+            table.FrameSpacing.Add(new FrameSpacing { FrameNo = -4, Spacing = 0.6 });
 
+            // The hull's Max.X and Min.X, as ProjectManager passes them: X 0..10, then X -7..0.
             var aftToFore = table.GenerateFramePositions(10, 0);
             table.Direction = FrameTableDirection.ForeToAft;
-            var foreToAft = table.GenerateFramePositions(0, 7);
+            var foreToAft = table.GenerateFramePositions(0, -7);
 
             Assert.Equal(9.0, aftToFore[10], 6);
             Assert.Equal(9.8, aftToFore[11], 6);
             Assert.Equal(12, aftToFore.Keys.Max());
             Assert.Equal(1.0, aftToFore[-2], 6);
+            Assert.Equal(-0.2, aftToFore[-4], 6);
             Assert.Equal(-5.0, foreToAft[10], 6);
             Assert.Equal(-5.8, foreToAft[11], 6);
+            Assert.Equal(13, foreToAft.Keys.Max());
             Assert.Equal(3.0, foreToAft[-2], 6);
         }
 

@@ -12,7 +12,7 @@ namespace GarroVan.PlugIn.Views.CompartmentInfo
 {
     /// <summary>
     /// Edits and computes the sounding calibration table of one compartment. Trim and sounding
-    /// values are held in display units and converted to metres only when calculating.
+    /// values are held in display units and the table in metres.
     /// </summary>
     public class CompartmentInfoViewViewModel : LoadStationWindowBaseViewModel
     {
@@ -45,24 +45,25 @@ namespace GarroVan.PlugIn.Views.CompartmentInfo
             else
             {
                 // Default table covers the full height of the compartment in steps of one tenth of
-                // a metre, in display units; for example, a 12 m tall tank in millimetres gives an
-                // end of 12000 and a step of 100.
+                // a metre; for example, a 12 m tall tank in millimetres shows an end of 12000 and a
+                // step of 100.
                 TankCalibration = new TankCalibration
                 {
                     CompartmentId = compartment.CompartmentId,
                     Heel = 0.0,
                     Trim = 0.0,
                     SoundingStart = 0.0,
-                    SoundingEnd = compartment.Geometry.Bounds.SizeZ * LoadStationRhinoPlugIn.GetOneMeterInUnit(),
-                    SoundingStep = LoadStationRhinoPlugIn.GetOneMeterInUnit() * 0.1
+                    SoundingEnd = compartment.Geometry.Bounds.SizeZ,
+                    SoundingStep = 0.1
                 };
             }
 
-            _trim = TankCalibration.Trim;
+            var oneMeter = 1 / LoadStationRhinoPlugIn.ConvertToMeters(1);
+            _trim = TankCalibration.Trim * oneMeter;
             _heel = TankCalibration.Heel;
-            _soundingFrom = TankCalibration.SoundingStart;
-            _soundingTo = TankCalibration.SoundingEnd;
-            _soundingStep = TankCalibration.SoundingStep;
+            _soundingFrom = TankCalibration.SoundingStart * oneMeter;
+            _soundingTo = TankCalibration.SoundingEnd * oneMeter;
+            _soundingStep = TankCalibration.SoundingStep * oneMeter;
         }
 
 
@@ -166,10 +167,11 @@ namespace GarroVan.PlugIn.Views.CompartmentInfo
             double gmbboxLength = projectManager.GetEnvelopeBoundingBox().Max.X - projectManager.GetEnvelopeBoundingBox().Min.X;
 
 
-            // Falls back to the envelope bounding box length along X when no positive LBP is set.
+            // Falls back to the envelope bounding box length along X when no positive LBP is set;
+            // both are in model units and the ship takes metres.
             p.SetShip(new()
             {
-                LBP = lbp > 0 ? lbp : gmbboxLength,
+                LBP = LoadStationRhinoPlugIn.ConvertToMeters(lbp > 0 ? lbp : gmbboxLength),
                 CompartmentList = new List<MgLoadCore.DataModels.Compartment>
                 {
                     new()

@@ -23,8 +23,8 @@ namespace GarroVan.PlugIn.Views.EnvelopeInfo
             this.envelope = envelope;
             this.projectManager = projectManager;
             this.rhinoService = rhinoService;
-            // A table stored on the envelope is reused as is; otherwise defaults span from zero to
-            // the top of the hull bounds, stepping 0.1 m expressed in model units.
+            // A table stored on the envelope is reused; otherwise defaults span from zero to the
+            // top of the hull bounds, stepping 0.1 m. Tables are kept in metres.
             var hydrostaticTable = envelope.HydrostaticTable;
             if (hydrostaticTable != null)
                 HydrostaticTable = hydrostaticTable;
@@ -32,19 +32,20 @@ namespace GarroVan.PlugIn.Views.EnvelopeInfo
                 HydrostaticTable = new HydrostaticTable
                 {
                     DraughtFrom = 0,
-                    DraughtTo = envelope.Geometry.Bounds.MaxZ * LoadStationRhinoPlugIn.GetOneMeterInUnit(),
+                    DraughtTo = envelope.Geometry.Bounds.MaxZ,
                     WaterDensity = 1.025,
-                    DraughtStep = LoadStationRhinoPlugIn.GetOneMeterInUnit() * 0.1
+                    DraughtStep = 0.1
                 };
 
-            // The editable fields are copied once here, so edits in the view do not touch the
-            // stored table until a calculation succeeds.
-            _trim = HydrostaticTable.Trim;
+            // The editable fields are copied once here, in model units, so edits in the view do
+            // not touch the stored table until a calculation succeeds.
+            var oneMeter = 1 / LoadStationRhinoPlugIn.ConvertToMeters(1);
+            _trim = HydrostaticTable.Trim * oneMeter;
             _heel = HydrostaticTable.Heel;
             _waterDensity = HydrostaticTable.WaterDensity;
-            _draughtFrom = HydrostaticTable.DraughtFrom;
-            _draughtTo = HydrostaticTable.DraughtTo;
-            _draughtStep = HydrostaticTable.DraughtStep;
+            _draughtFrom = HydrostaticTable.DraughtFrom * oneMeter;
+            _draughtTo = HydrostaticTable.DraughtTo * oneMeter;
+            _draughtStep = HydrostaticTable.DraughtStep * oneMeter;
             _draughtsAreExtreme = HydrostaticTable.DraughtsAreExtreme;
         }
 
@@ -106,11 +107,11 @@ namespace GarroVan.PlugIn.Views.EnvelopeInfo
 
             var project = new MgProject();
             // A zero or negative length between perpendiculars falls back to the envelope's X
-            // extent, so the calculation always has a positive ship length.
+            // extent, so the calculation always has a positive ship length, in metres.
             var ship = projectManager.GetShip().Dimensions.LengthBetweenPerpendiculars;
             project.SetShip(new Ship
             {
-                LBP = ship > 0 ? ship : envelope.Geometry.Bounds.SizeX,
+                LBP = ship > 0 ? LoadStationRhinoPlugIn.ConvertToMeters(ship) : envelope.Geometry.Bounds.SizeX,
                 Envelop = new Compartment
                 {
                     ID = "tempComp",
