@@ -278,12 +278,17 @@ namespace GarroVan.PlugIn
 
             if (createResult.Status)
             {
+                // The stored mesh belongs to the old solid; dropped so that ExtractMesh meshes the
+                // new one.
+                compartment.Geometry = null;
+                compartment.Positions = null;
+                compartment.Indices = null;
                 // The token is checked only before the task starts. A mesh extraction that is
                 // already running is not stopped after five minutes.
                 var source = new CancellationTokenSource(TimeSpan.FromMinutes(5));
                 // The mesh is extracted on a pool thread, so the call returns before compartment
                 // geometry is set, and SetGeometry runs off the caller's thread. When the
-                // extraction fails, the geometry is left unchanged.
+                // extraction fails, the compartment has no mesh until one is extracted.
                 Task.Run(() =>
                 {
                     MeshExporter meshExporter = new MeshExporter(this, rhinoService);

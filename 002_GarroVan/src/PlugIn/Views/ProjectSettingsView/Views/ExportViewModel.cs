@@ -81,8 +81,11 @@ namespace GarroVan.PlugIn.Views.ProjectSettingsView.Views
 
                         try
                         {
-                            // The extraction and the serializer run off the UI thread; Print
-                            // touches TextOutput from this worker.
+                            // The extraction runs off the UI thread; a cancel or the timeout
+                            // ends it here with OperationCanceledException.
+                            MeshExtractionResults = await Task.Run(() => new MeshExporter(projectManager, rhinoService).Export(progressReporter, cancellationTokenSource.Token));
+                            // The serializer runs off the UI thread; Print touches TextOutput from
+                            // this worker.
                             await Task.Run(() =>
                            {
                                try
@@ -92,7 +95,6 @@ namespace GarroVan.PlugIn.Views.ProjectSettingsView.Views
                                    // The file name comes from the document name with ".cxml", e.g.
                                    // "Hull.3dm" becomes "Hull.cxml" in the chosen folder.
                                    string outputFilePath = Path.Combine(outputFolder, Path.GetFileNameWithoutExtension(LoadStationRhinoPlugIn.Instance.GetDocumentFileName()) + ".cxml");
-                                   MeshExtractionResults = new MeshExporter(projectManager, rhinoService).Export(progressReporter, cancellationTokenSource.Token);
                                    serializer.Serialize(projectManager, MeshExtractionResults, outputFilePath ,Rhino.RhinoDoc.ActiveDoc.ModelUnitSystem);
                                    Print("Saved cxml file to " + outputFilePath);
                                    Print("SUCCESS.");
