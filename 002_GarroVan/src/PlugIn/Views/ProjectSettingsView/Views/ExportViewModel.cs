@@ -124,6 +124,10 @@ namespace GarroVan.PlugIn.Views.ProjectSettingsView.Views
                             RaiseShowErrorMessage("Operation cancelled");
                             Print("CANCELLED.");
                         }
+                        catch (Exception)
+                        {
+                            Print("FAILED.");
+                        }
 
                         // The pause keeps the progress dialog up long enough to read before it is
                         // hidden.
