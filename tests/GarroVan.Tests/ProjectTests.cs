@@ -65,6 +65,13 @@ namespace GarroVan.Tests
             Assert.Equal(-5.8, foreToAft[11], 6);
             Assert.Equal(13, foreToAft.Keys.Max());
             Assert.Equal(3.0, foreToAft[-2], 6);
+
+            // A row just added in the frame table (frame 0, spacing 0) gives frame 0 alone, both ways.
+            var unset = new FrameTableDefinition();
+            unset.FrameSpacing.Add(new FrameSpacing());
+            Assert.Equal(0, Assert.Single(unset.GenerateFramePositions(10, 0)).Key);
+            unset.Direction = FrameTableDirection.ForeToAft;
+            Assert.Equal(0, Assert.Single(unset.GenerateFramePositions(0, -7)).Key);
         }
 
         [Fact]

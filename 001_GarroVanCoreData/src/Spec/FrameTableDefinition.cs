@@ -32,7 +32,8 @@ namespace GarroVan.Core.Data.Spec
 
             var framepositions = new Dictionary<int, double>();
             // Positive frames run from OriginToZero until the position passes foreExtend; the last
-            // frame added is the first one beyond it.
+            // frame added is the first one beyond it, or the last before a spacing of zero that no
+            // later entry changes.
             if (Direction == FrameTableDirection.AftToFore)
             {
                 var position = OriginToZero;
@@ -49,6 +50,9 @@ namespace GarroVan.Core.Data.Spec
                     // Example: with entries {0: 0.7, 10: 0.8} and OriginToZero 0, frame 10 lies at
                     // 7.0 and frame 11 at 7.8.
                     step = GetStep(frameNo);
+                    // A spacing of zero or less in force beyond the last entry never advances the position.
+                    if (step <= 0 && !FrameSpacing.Any(x => x.FrameNo >= frameNo))
+                        break;
                     position += step;
                     framepositions.Add(frameNo, position);
 
@@ -82,6 +86,8 @@ namespace GarroVan.Core.Data.Spec
                 while (position >= extend)
                 {
                     step = GetStep(frameNo);
+                    if (step <= 0 && !FrameSpacing.Any(x => x.FrameNo >= frameNo))
+                        break;
                     position -= step;
                     framepositions.Add(frameNo, position);
 
