@@ -90,12 +90,12 @@ namespace GarroVan.Core.Data
         public Compartment GetCompartment(Guid id) => compartments.Get(id);
         /// <summary>
         /// Null id gives default(T), which is null for these reference types; an id that is found
-        /// but of another type fails in the conversion rather than returning null.
+        /// but of another type fails in the cast rather than returning null.
         /// </summary>
         public T GetObject<T>(Guid? id) where T : RhinoMappedObject
         {
             if (id != null)
-                return (T)Convert.ChangeType(GetObject(id), typeof(T));
+                return (T)GetObject(id);
             else
                 return default(T);
         }
