@@ -30,8 +30,7 @@ namespace GarroVan.Core.Data.Base
         }
 
         /// <summary>
-        /// Equality holds when every id of this object is also in the other, so it is a subset
-        /// test, not a symmetric one.
+        /// Equality holds when both objects hold the same ids, in any order.
         /// </summary>
         public override bool Equals(object obj)
         {
@@ -42,19 +41,18 @@ namespace GarroVan.Core.Data.Base
                 {
                     return false;
                 }
-                return RhinoIds.Intersect(other.RhinoIds).Count() == RhinoIds.Count;
+                return RhinoIds.Intersect(other.RhinoIds).Count() == RhinoIds.Count && RhinoIds.Count == other.RhinoIds.Count;
             }
 
             return false;
         }
 
         /// <summary>
-        /// The hash depends on id order while Equals does not, so equal objects with reordered ids
-        /// hash differently.
+        /// The ids are sorted first, as Equals does not depend on their order.
         /// </summary>
         public override int GetHashCode()
         {
-            var hashCode = string.Join("-", RhinoIds.Select(r => r.ToString()));
+            var hashCode = string.Join("-", RhinoIds.OrderBy(r => r).Select(r => r.ToString()));
 
             return -418789627 + EqualityComparer<string>.Default.GetHashCode(hashCode);
         }
