@@ -48,7 +48,7 @@ namespace GarroVan.Core.Data
             {
                 Position = this.Position + offsetPosition,
                 Offset = Offset,
-                Details = new List<OffsetPoint>(Details)
+                Details = Details.Select(d => d.GetCopy(0)).ToList()
             };
         }
 
@@ -63,7 +63,7 @@ namespace GarroVan.Core.Data
             {
                 Position = offsetPosition,
                 Offset = Offset,
-                Details = new List<OffsetPoint>(Details)
+                Details = Details.Select(d => d.GetCopy(0)).ToList()
             };
         }
 
@@ -97,7 +97,6 @@ namespace GarroVan.Core.Data
         {
             Position *= scaleFactor;
             Offset *= scaleFactor;
-            // Shared OffsetPoint objects from GetCopy are scaled once per contour that holds them.
             Details?.ForEach(d => d.Scale(scaleFactor));
         }
 
