@@ -10,11 +10,12 @@ namespace GarroVan.PlugIn
     public class GeometryUtilities
     {
         public Mesh combinedMesh;
+        private Brep combinedMeshBrep;
 
         /// <summary>
         /// Counts inner mesh vertices that fall inside the outer mesh and returns true once at
-        /// least half of them are inside. For example, 10 vertices need 5 inside; 11 vertices need
-        /// 5.5, so 6.
+        /// least requiredInsideRatio of them are inside. For example, with 0.9, 10 vertices need 9
+        /// inside; 11 vertices need 9.9, so 10.
         /// </summary>
         public bool IsBrepInsideAnother_MeshBased(Brep innerBrep, Brep outerBrep, double requiredInsideRatio = 0.9)
         {
@@ -24,10 +25,9 @@ namespace GarroVan.PlugIn
                 return false;
             }
 
-            // The outer mesh is built only on the first call and kept in combinedMesh. Later calls
-            // test against that cached mesh, whatever outerBrep they pass, until the field is set
-            // back to null.
-            if (combinedMesh == null)
+            // The outer mesh is built on the first call and kept in combinedMesh. Later calls with
+            // the same outerBrep test against that cached mesh; another outerBrep rebuilds it.
+            if (combinedMesh == null || combinedMeshBrep != outerBrep)
             {
                 // Convert planar breps to meshes
                 Mesh[] outerMeshes = Mesh.CreateFromBrep(outerBrep, MeshingParameters.FastRenderMesh);
@@ -42,6 +42,7 @@ namespace GarroVan.PlugIn
 
                 // Create a combined outerMesh
                 combinedMesh = new Mesh();
+                combinedMeshBrep = outerBrep;
                 // Render meshing can return one mesh per face, so the pieces are joined into one
                 // mesh for the inside test.
                 foreach (var mesh in outerMeshes)
@@ -60,9 +61,14 @@ namespace GarroVan.PlugIn
             // Convert planar breps to meshes
             Mesh[] innerMeshes = Mesh.CreateFromBrep(innerBrep, MeshingParameters.FastRenderMesh);
 
+            // An inner brep that cannot be meshed never counts as contained.
+            if (innerMeshes == null)
+            {
+                return false;
+            }
+
             // Create a combined innerMesh
             var innerMesh = new Mesh();
-            // A null result from meshing the inner brep is not guarded here and would throw.
             foreach (var mesh in innerMeshes)
             {
                 innerMesh.Append(mesh);
@@ -79,9 +85,9 @@ namespace GarroVan.PlugIn
             // Initialize inside count
             int insideCount = 0;
 
-            // The threshold is half of the vertex count. With no vertices it is 0, but the loop
-            // never runs, so the result is false.
-            float requiredInsideCount = points.Count / 2f;
+            // The threshold is requiredInsideRatio of the vertex count. With no vertices it is 0,
+            // but the loop never runs, so the result is false.
+            float requiredInsideCount = (float)(points.Count * requiredInsideRatio);
 
             // Check each vertex if it's inside outerBrep
             foreach (var point in points)
