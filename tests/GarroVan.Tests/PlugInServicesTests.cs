@@ -278,6 +278,36 @@ namespace GarroVan.Tests
         }
 
         [Fact]
+        public void AnEnvelopeTrimPieceCountsAsInsideOnlyWhenTheRequiredShareOfItLiesInTheGivenOuterBrep()
+        {
+            PlugIn(UnitSystem.Meters);
+            var geometryUtilities = new GeometryUtilities();
+            var small = Box(1, 1, 1, 2, 2, 2);
+
+            Assert.True(geometryUtilities.IsBrepInsideAnother_MeshBased(small, Box(0, 0, 0, 10, 10, 10), 0.9));
+            Assert.False(geometryUtilities.IsBrepInsideAnother_MeshBased(small, Box(20, 0, 0, 30, 10, 10), 0.9));
+            // Half of this box lies inside.
+            Assert.False(geometryUtilities.IsBrepInsideAnother_MeshBased(Box(5, 1, 1, 15, 9, 9), Box(0, 0, 0, 10, 10, 10), 0.9));
+        }
+
+        [Fact]
+        public void ACompartmentMadeOnlyOfSubtractionsIsNotCreatedAndSaysSo()
+        {
+            var s = Services(UnitSystem.Meters);
+            var tank = new Compartment("Tank 1", new List<Guid> { s.Doc.Objects.Add(Box(2, 1, 1, 6, 4, 3)) }, null, null, null, null, null, null);
+            s.Project.Add(tank);
+            var rest = new Compartment("Rest", new List<Guid>(), null, null, null, null, null, null)
+            {
+                SubCompartments = { new SubCompartment { CompartmentId = tank.Id, BooleanOperation = BooleanOperations.Substract } }
+            };
+
+            var result = s.ProjectManager.CreateCompartment(rest);
+
+            Assert.False(result.Status);
+            Assert.Contains("Compartment creation failed", result.ErrorText);
+        }
+
+        [Fact]
         public void InvalidateObjectRaisesObjectInvalidatedWithTheObjectAndItsDependents()
         {
             var s = Services(UnitSystem.Meters);

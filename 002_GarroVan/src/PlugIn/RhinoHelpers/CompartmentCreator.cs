@@ -25,7 +25,7 @@ namespace GarroVan.PlugIn.RhinoHelpers
             {
                 // Only the first brep of the union and difference result is returned. A null
                 // result gives a null compartment.
-                return CreateFromSubCompartments(compartment.SubCompartments).FirstOrDefault();
+                return CreateFromSubCompartments(compartment.SubCompartments)?.FirstOrDefault();
             }
 
             return CreateFromBoundries(
@@ -62,12 +62,14 @@ namespace GarroVan.PlugIn.RhinoHelpers
                 .Select(sc=>sc.GetCompartment(LoadStationRhinoPlugIn.Instance.Project).AsBrep().FirstOrDefault()),
                 rhinoService.ModelAbsoluteTolerance);
 
-            // With no union members there is nothing to subtract from, so null is returned.
-            if (!includedCompartments.Any()) return null;
+            // With no union members, or a failed union, there is nothing to subtract from, so null
+            // is returned.
+            if (includedCompartments == null || !includedCompartments.Any()) return null;
             foreach (var excludedCompartments in subCompartments.Where(sc => sc.BooleanOperation==BooleanOperations.Substract ).Select(sc=>sc.GetCompartment(LoadStationRhinoPlugIn.Instance.Project).AsBrep()))
             {
                 // Each subtracted set is removed from the whole running result, one after another.
                 includedCompartments = Brep.CreateBooleanDifference(includedCompartments, excludedCompartments, rhinoService.ModelAbsoluteTolerance);
+                if (includedCompartments == null) return null;
             }
 
             return includedCompartments;
@@ -147,10 +149,11 @@ namespace GarroVan.PlugIn.RhinoHelpers
                     foreach (var permutation in permutations)
                     {
                         isWorking = true;
+                        // Each order starts again from the uncut surface, not from the pieces left
+                        // over by an earlier failed order.
+                        targetGeometry = targetBoundry.Surface.AsBrep().ToList();
                         foreach (var sourceBoundry in permutation)
                         {
-                            // targetGeometry is not reset between permutations, so a later order
-                            // starts from the pieces left over by an earlier failed order.
                             var splitResult = splitHelper.Split(targetGeometry, sourceBoundry.Surface, sourceBoundry.Side);
 
                             if (splitResult.Status && splitResult.Payload.Any())
@@ -387,10 +390,11 @@ namespace GarroVan.PlugIn.RhinoHelpers
                     var joinedEdges = Curve.JoinCurves(edges, rhinoService.ModelAbsoluteTolerance);
 
                     // Each step keeps the first envelope piece that lies on the same side of that
-                    // brep as the centre of the combined box. The pieces left form a single cap.
+                    // brep as the centre of the combined box; when no piece does, the remaining
+                    // piece is kept as it was. The pieces left form a single cap.
                     remainingBrep = remainingBrep.Split(joinedEdges, rhinoService.ModelAbsoluteTolerance)
                         .Where(p => ArePointsOnSameSideOfBrep(brepToPatch, p.GetBoundingBox(true).Center, unifiedBoundingBox.Center))
-                        .ToList().FirstOrDefault();
+                        .ToList().FirstOrDefault() ?? remainingBrep;
                 }
                 else
                     return Array.Empty<Brep>();
