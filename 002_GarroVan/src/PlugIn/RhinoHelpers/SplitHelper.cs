@@ -53,7 +53,7 @@ namespace GarroVan.PlugIn.RhinoHelpers
 
                 case GeometryBoundrySide.Bottom:
                 case GeometryBoundrySide.Top:
-                    result = Math.Sign(srCenter.X - cutterCenter.X) == Math.Sign(sideAnchor.X - cutterCenter.X);
+                    result = Math.Sign(srCenter.Z - cutterCenter.Z) == Math.Sign(sideAnchor.Z - cutterCenter.Z);
                     break;
 
                 default:
@@ -147,7 +147,7 @@ namespace GarroVan.PlugIn.RhinoHelpers
 
         private List<Brep> SplitInner(OpenSurface target, OpenSurface cutter, GeometryBoundrySide side)
         {
-            return SplitInner(RhinoExtensions.AsBrep(target), cutter, side);
+            return SplitInner(RhinoExtensions.AsBrep(target).Where(b => b != null), cutter, side);
         }
 
         /// <summary>
@@ -159,7 +159,7 @@ namespace GarroVan.PlugIn.RhinoHelpers
         private List<Brep> SplitInner(IEnumerable<Brep> target, OpenSurface cutter, GeometryBoundrySide side, bool preserveOriginal = true)
         {
             var surface = preserveOriginal ? target.Select(t => t.DuplicateBrep()) : target;
-            var brepCutter = RhinoExtensions.AsBrep(cutter);
+            var brepCutter = RhinoExtensions.AsBrep(cutter).Where(b => b != null);
             var breps = new List<Brep>();
 
             foreach (var s in surface)
@@ -244,7 +244,7 @@ namespace GarroVan.PlugIn.RhinoHelpers
                                                               || b.Side == GeometryBoundrySide.Fore)
                                                               )
             {
-                foreach (var cutter in bound.Surface.AsBrep())
+                foreach (var cutter in bound.Surface.AsBrep().Where(c => c != null))
                 {
                     var splittedBrep = SplitBrep(brep, cutter, bound.Side);
                     if (splittedBrep != null)
@@ -254,8 +254,9 @@ namespace GarroVan.PlugIn.RhinoHelpers
                         if (brep != null && capHoles)
                         {
                             // Capping after every cut, not once at the end, means each later split
-                            // works on a closed solid when capHoles is set.
-                            brep = brep.CapPlanarHoles(rhinoService.ModelAbsoluteTolerance);
+                            // works on a closed solid when capHoles is set. When capping finds
+                            // nothing to cap, the cut piece is kept as it is.
+                            brep = brep.CapPlanarHoles(rhinoService.ModelAbsoluteTolerance) ?? brep;
 
                         }
                     }
