@@ -47,8 +47,8 @@ public class MeshExtractionService
 
         // 2. Recollect
         var finalMesh = new Mesh();
-        // CreateFromBrep can return null, and this loop would then throw.
-        foreach (var subMesh in subMeshes)
+        // CreateFromBrep can return null; that gives an empty mesh.
+        foreach (var subMesh in subMeshes ?? Array.Empty<Mesh>())
             finalMesh.Append(subMesh);
 
         finalMesh.Faces.ConvertQuadsToTriangles();

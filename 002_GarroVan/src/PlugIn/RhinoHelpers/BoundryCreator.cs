@@ -178,6 +178,8 @@ namespace GarroVan.PlugIn.RhinoHelpers
         {         
             var interpolatedCurve1 = Curve.CreateInterpolatedCurve(lines.Select(l => l.From), 3);
             var interpolatedCurve2 = Curve.CreateInterpolatedCurve(lines.Select(l => l.To), 3);
+            if (interpolatedCurve1 is null || interpolatedCurve2 is null)
+                return null;
             List<Curve> crvs = new List<Curve>();
             foreach (var line in lines)
             {        
@@ -340,7 +342,7 @@ namespace GarroVan.PlugIn.RhinoHelpers
 
             // Split also returns the outer part of the large plane; only parts whose box lies
             // inside the envelope box are kept.
-            return splittedBrep.Where(part => envelopeBox.Contains(part.GetBoundingBox(true))).ToArray();
+            return splittedBrep?.Where(part => envelopeBox.Contains(part.GetBoundingBox(true))).ToArray() ?? Array.Empty<Brep>();
         }
 
         private Brep[] CreateCorrugatedBoundrySurface<T>(T surface) where T : OpenSurface

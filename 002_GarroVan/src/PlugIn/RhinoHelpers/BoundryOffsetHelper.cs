@@ -58,7 +58,7 @@ namespace GarroVan.PlugIn.RhinoHelpers
         {
             var envelopeBoundingBox = rhinoService.GetEnvelopeBoundingBox();
 
-            var xMin = -envelopeBoundingBox.Max.X * 1.1;
+            var xMin = Math.Min(-envelopeBoundingBox.Max.X, envelopeBoundingBox.Min.X) * 1.1;
             var xMax = envelopeBoundingBox.Max.X * 1.1;
             var extendOffset = envelopeBoundingBox.Max.X * 1.1;
 

@@ -13,8 +13,8 @@ namespace GarroVan.PlugIn.Shared.RhinoHelpers
     {
         /// <summary>
         /// Lines are keyed by the sign of the intersection point's Y value (-1, 0 or 1), so at most
-        /// one line per sign can be returned. A second point with the same sign makes
-        /// Dictionary.Add throw.
+        /// one line per sign is returned: of several points with the same sign, the one furthest
+        /// from Y zero is kept.
         /// </summary>
         public static Dictionary<int, Line> GetPerpendicularOffsetLine(Curve closedCurve, Brep brep, double offsetDistance, double tolerance)
         {
@@ -50,7 +50,8 @@ namespace GarroVan.PlugIn.Shared.RhinoHelpers
                 // After unitizing, each line is exactly offsetDistance long; for example, a
                 // distance of 0.5 gives lines 0.5 units long.
                 var lineEndPoint = intersectionPoint + (vec * offsetDistance);
-                lines.Add(y, new Line(intersectionPoint, lineEndPoint));
+                if (!lines.TryGetValue(y, out var kept) || Math.Abs(intersectionPoint.Y) > Math.Abs(kept.From.Y))
+                    lines[y] = new Line(intersectionPoint, lineEndPoint);
             }
 
             return lines;
