@@ -76,7 +76,7 @@ namespace GarroVan.PlugIn.CustomControls
             // The wrapper itself takes no focus and no tab stop, so Tab goes straight to the inner
             // field.
             FocusableProperty.OverrideMetadata(typeof(LabeledNumericTextBox), new FrameworkPropertyMetadata(false));
-            KeyboardNavigation.TabNavigationProperty.OverrideMetadata(typeof(LabeledNumericTextBox), new FrameworkPropertyMetadata(KeyboardNavigationMode.None));
+            KeyboardNavigation.TabNavigationProperty.OverrideMetadata(typeof(LabeledNumericTextBox), new FrameworkPropertyMetadata(KeyboardNavigationMode.Continue));
         }
 
         public override void OnApplyTemplate()

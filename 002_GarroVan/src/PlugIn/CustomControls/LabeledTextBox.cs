@@ -34,7 +34,7 @@ namespace GarroVan.PlugIn.CustomControls
             DefaultStyleKeyProperty.OverrideMetadata(typeof(LabeledTextBox), new FrameworkPropertyMetadata(typeof(LabeledTextBox)));
             // Focus and tab navigation are left to the inner text box, not this wrapper.
             FocusableProperty.OverrideMetadata(typeof(LabeledTextBox), new FrameworkPropertyMetadata(false));
-            KeyboardNavigation.TabNavigationProperty.OverrideMetadata(typeof(LabeledTextBox), new FrameworkPropertyMetadata(KeyboardNavigationMode.None));
+            KeyboardNavigation.TabNavigationProperty.OverrideMetadata(typeof(LabeledTextBox), new FrameworkPropertyMetadata(KeyboardNavigationMode.Continue));
         }
 
         public string LabelText
