@@ -36,6 +36,8 @@ namespace GarroVan.PlugIn.DisplayConduits
                 // Only the first mapped Rhino id is used for each item.
                 RhinoObject rhinoObject = RhinoService.GetObject(obj.RhinoIds.FirstOrDefault());
                 Brep brep = rhinoObject.AsBrep(false);
+                // Items whose object yields no Brep are skipped, as in the shading pass.
+                if (brep == null) continue;
                 // IsSelected(false) returns 0 when the object is not selected, so only selected
                 // objects are labelled.
                 if (rhinoObject.IsSelected(false) < 1) continue;
