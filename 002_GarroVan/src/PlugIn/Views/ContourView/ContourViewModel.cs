@@ -118,8 +118,11 @@ namespace GarroVan.PlugIn.Views.ContourView
         {
             // Unhooks the old list before dropping it so its handler no longer writes into the
             // previous contour. On the very first selection contourDetails is still null unless
-            // ContourDetails was already read.
-            contourDetails.CollectionChanged -= ContourDetails_CollectionChanged;
+            // ContourDetails was already read, and then there is nothing to unhook.
+            if (contourDetails != null)
+            {
+                contourDetails.CollectionChanged -= ContourDetails_CollectionChanged;
+            }
             contourDetails = null;
             RaisePropertyChanged(nameof(ContourDetails));
 

@@ -389,9 +389,12 @@ namespace GarroVan.PlugIn.Views.BoundryCreationView.Base
 
         private void RefreshDetailsObservableCollection()
         {
-            // This dereferences contourDetails, so ContourDetails must have been read at least
-            // once before SelectedContour is set.
-            this.contourDetails.CollectionChanged -= this.ContourDetails_CollectionChanged;
+            // contourDetails is still null when ContourDetails was not read since the last
+            // selection, and then there is no handler to unhook.
+            if (this.contourDetails != null)
+            {
+                this.contourDetails.CollectionChanged -= this.ContourDetails_CollectionChanged;
+            }
             this.contourDetails = null;
             RaisePropertyChanged(nameof(this.ContourDetails));
         }
