@@ -224,6 +224,8 @@ public class OutlineTreeViewModel : ViewModel
     /// </summary>
     private void SetSelection(IEnumerable<Guid> rhinoIds,bool select)
     {
+        // Without an envelope no outline was built, so there is nothing to select.
+        if (projectNode == null) return;
         var rhinoIdSet = new HashSet<Guid>(rhinoIds);
 
         foreach (var item in projectNode.Items)
@@ -246,6 +248,7 @@ public class OutlineTreeViewModel : ViewModel
     /// </summary>
     private void DeselectAll()
     {
+        if (projectNode == null) return;
         foreach (var item in projectNode.Items)
         {
             foreach (var i in item.Items)
@@ -570,7 +573,7 @@ public class HeaderItemViewModel : TreeViewItemViewModel
     /// plus one placeholder show as "(3 items)".
     /// </summary>
     public string ItemCount => $"({Items.Count(i => !i.EmptyListItem)} items)";
-    public Visibility InvalidMarkVisibility =>
+    public override Visibility InvalidMarkVisibility =>
         Items.Any(i => i.InvalidMarkVisibility == Visibility.Visible) ? Visibility.Visible : Visibility.Collapsed;
 
     public void Add(TreeViewItemViewModel surface)
