@@ -11,9 +11,10 @@ namespace GarroVan.PlugIn.DisplayConduits
     public class DrawShadedBrepConduit : DisplayConduit
     {
         private BoundingBox? bBox;
-        public Brep Brep { get; set; }
+        private Brep brep;
+        public Brep Brep { get => brep; set { brep = value; bBox = null; } }
         /// <summary>
-        /// Computed once and cached; assigning a new Brep does not refresh the box.
+        /// Computed once per Brep and cached; assigning a new Brep drops the cached box.
         /// </summary>
         public BoundingBox BBox { get => bBox ?? (BoundingBox)(bBox = Brep.GetBoundingBox(true)); }
         protected override void PostDrawObjects(DrawEventArgs e)
