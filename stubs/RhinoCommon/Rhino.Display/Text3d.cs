@@ -1,10 +1,12 @@
 // Stand-in for RhinoCommon (the Rhino 3D SDK, not served by any registry): Rhino.Display.Text3d.
+using System;
 using Rhino.Geometry;
 
 namespace Rhino.Display
 {
-    /// <summary>Text in a plane. Its box assumes characters 0.6 times as wide as they are high.</summary>
-    public class Text3d
+    /// <summary>Text in a plane. Its box assumes characters 0.6 times as wide as they are high.
+    /// Disposable as in Rhino; here it holds nothing to release.</summary>
+    public class Text3d : IDisposable
     {
         readonly string text;
         readonly Plane plane;
@@ -24,5 +26,9 @@ namespace Rhino.Display
             plane.PointAt(0.6 * height * text.Length, height),
             plane.PointAt(0, height),
         });
+
+        public void Dispose()
+        {
+        }
     }
 }

@@ -32,7 +32,7 @@ namespace GarroVan.PlugIn.DisplayConduits
         private void DrawText(DrawEventArgs e, string text, double position)
         {
             double textHeight = 0.4;
-            var textEntity = new Text3d(text, plane, textHeight);
+            using var textEntity = new Text3d(text, plane, textHeight);
             var box = textEntity.BoundingBox;
             // Half the text width, used to centre the label on the tick.
             double textWidth = Math.Abs(box.Max.X - box.Min.X) / 2;
