@@ -28,9 +28,10 @@ namespace GarroVan.PlugIn.CustomControls
             this.compartment = compartment;
             this.projectManager = projectManager;
 
-            // Holds the compartments that can still be added; adding one removes it here, removing
-            // a sub-compartment puts it back.
-            Compartments = new ObservableCollection<Compartment>(projectManager.GetAllCompartments());
+            // Holds the compartments that can still be added, so those already among the
+            // sub-compartments are left out; adding one removes it here, removing a
+            // sub-compartment puts it back.
+            Compartments = new ObservableCollection<Compartment>(projectManager.GetAllCompartments().Where(c => !compartment.SubCompartments.Any(s => (s.CompartmentId ?? s.Item?.Id) == c.Id)));
 
             Operations = new List<BooleanOperationWrapper>()
             {
