@@ -21,14 +21,16 @@ namespace GarroVan.Views
         /// </summary>
         public MainPanel(uint docSerial)
         {
-            // An exception thrown while loading the XAML is swallowed, and the constructor carries
-            // on.
+            // An exception thrown while loading the XAML is passed on, since without the markup
+            // there is no transitioningControl to show content in.
             try
             {
                 this.InitializeComponent();
             }
             catch (Exception)
-            { }
+            {
+                throw;
+            }
 
             // If the plug-in finished setup before this panel was created, content is shown at
             // once; otherwise the splash screen signs the user in first.
