@@ -7,11 +7,17 @@ public static class AxisBuilder
 {
     /// <summary>
     /// Adds the axis line, one tick and number label per tickInterval up to length, and a name
-    /// label at the far end. Visuals are added through the dispatcher so callers on other threads
-    /// can use it.
+    /// label at the far end. A call from another thread runs again on the dispatcher, so the
+    /// visuals are created and changed on the viewport's thread.
     /// </summary>
     public static void AddAxisWithLabels(HelixViewport3D viewport, Vector3D direction, double length, Color color, string axisLabel, System.Windows.Threading.Dispatcher dispatcher, double tickInterval = 1, double tickSize = 0.1)
     {
+        if (!dispatcher.CheckAccess())
+        {
+            dispatcher.Invoke(() => AddAxisWithLabels(viewport, direction, length, color, axisLabel, dispatcher, tickInterval, tickSize));
+            return;
+        }
+
         LinesVisual3D axis = new LinesVisual3D
         {
             Color = color,
