@@ -143,9 +143,9 @@ public partial class CreationView : MetroWindow
             var rh = new BoundryCreator(LoadStationRhinoPlugIn.Instance.RhinoService, LoadStationRhinoPlugIn.Instance.Project);
             var breps = rh.Create(section);
 
-            // On a failed build the old visuals are already gone, so the preview shows only the
-            // envelope.
-            if (!breps.Status) return;
+            // On a failed build the old visuals are already gone; the catch below lets the
+            // envelope be added again, so the preview shows only the envelope.
+            if (!breps.Status) throw new InvalidOperationException(breps.ErrorText);
 
             var meshes = breps.Payload.SelectMany(b =>
             {
