@@ -12,6 +12,7 @@ using GarroVan.PlugIn.Export;
 using GarroVan.PlugIn.RhinoHelpers;
 using GarroVan.PlugIn.Views.CompartmentInfo;
 using GarroVan.PlugIn.Views.EnvelopeInfo;
+using GarroVan.PlugIn.Views.SectionCreationView;
 using CxmlSerializer = GarroVan.PlugIn.Export.Cxml.CxmlSerializer;
 using Rhino;
 using Rhino.Geometry;
@@ -275,6 +276,15 @@ namespace GarroVan.Tests
             Assert.Equal(6.5, point.Value.X, 9);
             Assert.Equal(1.0, point.Value.Y, 9);
             Assert.Null(PolylinePlaneIntersector.GetPointAtZ(marks, 10));
+
+            // Picking the contour in the section editor, before any offset points were listed.
+            var plugIn = PlugIn(UnitSystem.Meters);
+            SelectEnvelope(plugIn, Box(0, -5, 0, 20, 5, 8));
+            section.Contours.Add(contour);
+            var editor = new SectionCreationViewModel(section, plugIn.ProjectManager);
+            editor.SelectedContour = editor.ContourViewModel.Contours.Single();
+            editor.ContourViewModel.SelectedContour = editor.ContourViewModel.Contours.Single();
+            Assert.Equal(3, editor.ContourViewModel.ContourDetails.Count);
         }
 
         [Fact]
