@@ -79,6 +79,15 @@ namespace GarroVan.Tests
             return Brep.JoinBreps(Brep.CreatePlanarBreps(faces, 0.001), 0.001).Single();
         }
 
+        /// <summary>The brep's faces as one mesh, as a hull drawn as a mesh.</summary>
+        static Mesh MeshOf(Brep brep)
+        {
+            var mesh = new Mesh();
+            foreach (var face in Mesh.CreateFromBrep(brep, MeshingParameters.Default))
+                mesh.Append(face);
+            return mesh;
+        }
+
         /// <summary>A transverse plate at x, as a drawn section surface.</summary>
         static Guid DrawPlate(RhinoDoc doc, double x) =>
             doc.Objects.Add(Brep.CreatePlanarBreps(Loop(new Point3d(x, -5, 0), new Point3d(x, 5, 0), new Point3d(x, 5, 8), new Point3d(x, -5, 8)), 0.001).Single());
@@ -127,6 +136,10 @@ namespace GarroVan.Tests
             Assert.Equal(1600.0, Number(volumes["Envelope"], "volume"), 3);
             Assert.Equal(10.0, Number(volumes["Envelope"], "lcb"), 3);
             Assert.Equal(4.0, Number(volumes["Envelope"], "vcb"), 3);
+
+            // A hull drawn as a mesh gives no brep: the envelope is left out, the tank still comes.
+            s.Project.Envelope = new Envelope(s.Doc.Objects.Add(MeshOf(Box(0, -5000, 0, 20000, 5000, 8000))));
+            Assert.Equal(new[] { tank.Id }, meshExporter.Export(new Progress<string>(), CancellationToken.None).Select(m => m.CompartmentObjectId));
         }
 
         [Fact]

@@ -26,8 +26,8 @@ namespace GarroVan.PlugIn.Export
 
         /// <summary>
         /// The envelope is always extracted first and titled "Envelop". Compartments follow in
-        /// CompartmentId order, and any that yield no brep are left out. Cancellation throws rather
-        /// than returning a partial list.
+        /// CompartmentId order. An envelope or compartment that yields no brep is left out.
+        /// Cancellation throws rather than returning a partial list.
         /// </summary>
         public List<MeshExtractionResult> Export(IProgress<string> progress, CancellationToken token)
         {
@@ -36,8 +36,11 @@ namespace GarroVan.PlugIn.Export
             progress.Report("Extracting Mesh for envelop...");
             var envelopResult = ExtractMesh(envelope, progress, token);
             token.ThrowIfCancellationRequested();
-            envelopResult.CompartmentTitle = "Envelop";
-            result.Add(envelopResult);
+            if (envelopResult != null)
+            {
+                envelopResult.CompartmentTitle = "Envelop";
+                result.Add(envelopResult);
+            }
             var compartments = projectManager.GetCompartments().OrderBy(c => c.CompartmentId).ToList();
 
             var i = 1;
