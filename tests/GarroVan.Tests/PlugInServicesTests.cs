@@ -162,6 +162,15 @@ namespace GarroVan.Tests
             Assert.True(RhinoDoc.ActiveDoc.Objects.FindId(hullId).IsLocked);
             Assert.Equal(1600.0, plugIn.Project.Envelope.Geometry.Volume.Value, 3);
             Assert.Equal(1, selected);
+
+            // A hull drawn as a mesh is taken too; it gives no brep, so no mesh is stored for it.
+            RhinoDoc.ActiveDoc.Objects.FindId(hullId).Select(false);
+            var meshHullId = RhinoDoc.ActiveDoc.Objects.Add(MeshOf(Box(0, -5000, 0, 20000, 5000, 8000)));
+            RhinoDoc.ActiveDoc.Objects.FindId(meshHullId).Select(true);
+            Assert.True(plugIn.ProjectManager.SelectEnvelope().Status);
+            Assert.Equal(new[] { meshHullId }, plugIn.Project.Envelope.RhinoIds);
+            Assert.Null(plugIn.Project.Envelope.Geometry);
+            Assert.Equal(2, selected);
         }
 
         [Fact]
@@ -239,21 +248,30 @@ namespace GarroVan.Tests
         }
 
         [Fact]
-        public void RegenerateRefusesNamingTheInvalidDependency()
+        public void RegenerateRefusesNamingTheInvalidDependencyAndKeepsTheDrawingWhenTheRebuildFails()
         {
-            var s = Services(UnitSystem.Meters);
-            var section = new Section("FR10", 5, new List<Guid> { DrawPlate(s.Doc, 5) });
-            var deckId = s.Doc.Objects.Add(Brep.CreatePlanarBreps(Loop(new Point3d(0, -5, 3), new Point3d(5, -5, 3), new Point3d(5, 5, 3), new Point3d(0, 5, 3)), 0.001).Single());
+            var plugIn = PlugIn(UnitSystem.Meters);
+            SelectEnvelope(plugIn, Box(0, -5, 0, 20, 5, 8));
+            var doc = RhinoDoc.ActiveDoc;
+            var sectionId = DrawPlate(doc, 5);
+            var section = new Section("FR10", 5, new List<Guid> { sectionId });
+            var deckId = doc.Objects.Add(Brep.CreatePlanarBreps(Loop(new Point3d(0, -5, 3), new Point3d(5, -5, 3), new Point3d(5, 5, 3), new Point3d(0, 5, 3)), 0.001).Single());
             var deck = new Deck("Deck 3", 3, new List<Guid> { deckId }) { Fore = section.Id };
-            s.Project.Add(section);
-            s.Project.Add(deck);
+            plugIn.Project.Add(section);
+            plugIn.Project.Add(deck);
             section.Invalidate();
 
-            var result = s.ProjectManager.Regenerate(deck);
+            var result = plugIn.ProjectManager.Regenerate(deck);
 
             Assert.False(result.Status);
             Assert.Contains("FR10 is invalid. Please regenerate FR10 first.", result.ErrorText);
-            Assert.NotNull(s.Doc.Objects.FindId(deckId));
+            Assert.NotNull(doc.Objects.FindId(deckId));
+
+            // The stand-in cannot trim the plate to the hull, so the section's rebuild fails.
+            Assert.False(plugIn.ProjectManager.Regenerate(section).Status);
+            Assert.NotNull(doc.Objects.FindId(sectionId));
+            Assert.Equal(new[] { sectionId }, section.RhinoIds);
+            Assert.True(section.Invalid);
         }
 
         [Fact]

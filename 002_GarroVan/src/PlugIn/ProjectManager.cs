@@ -93,7 +93,8 @@ namespace GarroVan.PlugIn
         {
             MeshExporter meshExporter = new MeshExporter(this, rhinoService);
             var result = meshExporter.ExtractMesh(project.Envelope);
-            if (result.Success)
+            // An envelope that gives no brep, such as a mesh, gives no result.
+            if (result?.Success == true)
             {
                 project.Envelope.SetGeometry(result.Mesh);
             }
@@ -386,24 +387,28 @@ namespace GarroVan.PlugIn
             {
                 return OperationResult.Error(invalidDependencies);
             }
-            // The object is deleted before it is rebuilt with forRegeneration true.
-            // CreateOrReplace then finds no mapping and does not delete a second time.
-            rhinoService.DeleteObject(obj);
+            // The object is rebuilt with forRegeneration true. CreateOrReplace deletes the old
+            // drawing only after the new one exists, so a failed rebuild keeps it and is returned.
+            OperationResult createResult = OperationResult.Success();
             if (obj is Section section)
             {
-                CreateSection(section, true);
+                createResult = CreateSection(section, true);
             }
             else if (obj is Deck deck)
             {
-                CreateDeck(deck, true);
+                createResult = CreateDeck(deck, true);
             }
             else if (obj is Longitudinal longitudinal)
             {
-                CreateLongitudinal(longitudinal, true);
+                createResult = CreateLongitudinal(longitudinal, true);
             }
             else if (obj is Compartment compartment)
             {
-                CreateCompartment(compartment, true);
+                createResult = CreateCompartment(compartment, true);
+            }
+            if (!createResult.Status)
+            {
+                return createResult;
             }
 
             // Newly created geometry may be shown, so a hidden item is hidden again. A visible
@@ -411,8 +416,7 @@ namespace GarroVan.PlugIn
             if (!obj.IsVisible)
                 rhinoService.SetVisibility(obj, obj.IsVisible, false);
 
-            // This runs even when the rebuild fails or the type is not one of the four handled
-            // above, because the Create results are ignored.
+            // This runs also when the type is not one of the four handled above.
             InvalidateObject(obj.Id, false);
             return OperationResult.Success();
         }
@@ -645,15 +649,16 @@ namespace GarroVan.PlugIn
 
             cp.Faces.ConvertQuadsToTriangles();
             var optimal = CreateOptimalMesh(env.AsBrep(false));
+            optimal.Faces.ConvertQuadsToTriangles();
             var geom = Map(optimal);
             // The ratio is the target fraction of faces to keep. For 150000 faces it is 0.5.
             var geosimple = MeshSimplifier.Reduce(geom, 75000.0f / optimal.Faces.Count); ;
 
             foreach (var compareVolume in result)
             {
-                // Keeps the part below a horizontal cut at each draught, with the normal pointing
-                // down, and records its volume as the reduced volume.
-                var optimizedGeom = MeshHelper.GetSubMeshNoAABB(geom, new Point3D(0, 0, compareVolume.Draught), new MgLoadCore.Geometry.Vector3D(0, 0, -1), MgLoadCore.TriangulationPlane.XY);
+                // Keeps the part of the reduced mesh below a horizontal cut at each draught, with
+                // the normal pointing down, and records its volume as the reduced volume.
+                var optimizedGeom = MeshHelper.GetSubMeshNoAABB(geosimple, new Point3D(0, 0, compareVolume.Draught), new MgLoadCore.Geometry.Vector3D(0, 0, -1), MgLoadCore.TriangulationPlane.XY);
                 compareVolume.ReducedVolume = optimizedGeom.Volume.GetValueOrDefault();
             }
 
@@ -833,9 +838,9 @@ namespace GarroVan.PlugIn
             {
                 if (s.GetBoundingBox(true).Center.Z < i)
                 {
-                    // Capping closes the cut face so GetVolume can work on a closed solid.
-                    s.CapPlanarHoles(0.00001);
-                    volume += s.GetVolume();
+                    // Capping closes the cut face so GetVolume can work on a closed solid; capping
+                    // returns a new brep, or null when it fails.
+                    volume += (s.CapPlanarHoles(0.00001) ?? s).GetVolume();
                 }
             }
 
