@@ -292,6 +292,18 @@ namespace GarroVan.Tests
         }
 
         [Fact]
+        public void CalculateVolumeSumsTheVolumesOfTheSolids()
+        {
+            var s = Services(UnitSystem.Meters);
+            var ids = new List<Guid> { s.Doc.Objects.Add(Box(0, 0, 0, 1, 1, 1)), s.Doc.Objects.Add(Box(2, 0, 0, 4, 1, 1)) };
+
+            // CalculateVolume is internal; called by reflection as SetVisibility is.
+            var volume = (double)typeof(RhinoService).GetMethod("CalculateVolume", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(s.RhinoService, new object[] { ids });
+
+            Assert.Equal(3.0, volume, 9);
+        }
+
+        [Fact]
         public void AContourIsInterpolatedOnTheSegmentThatCrossesTheHeight()
         {
             var section = new Section("FR10", 5, new List<Guid> { Guid.NewGuid() });

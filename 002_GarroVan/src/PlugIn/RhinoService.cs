@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.IO;
 using System.Linq;
 using Rhino;
 using Rhino.Commands;
@@ -28,6 +29,7 @@ namespace GarroVan.PlugIn
         RhinoDoc doc;
         IObjectRepo objectRepo;
         LoadStationRhinoPlugIn plugIn;
+        SectionNamesConduit sectionNamesConduit;
 
         public RhinoObject GetObject(Guid guid)
         {
@@ -219,9 +221,8 @@ namespace GarroVan.PlugIn
             if (rhObject != null)
             {
                 var objAttributes = rhObject.Attributes;
-                // This works as a toggle between yellow and blue and does not depend on the
-                // highlight argument. Any colour other than yellow becomes yellow.
-                if (objAttributes.ObjectColor == Color.Yellow)
+                // A highlighted object is yellow and any other blue, whatever colour it had.
+                if (!highlight)
                 { objAttributes.ObjectColor = Color.Blue; }
                 else
                 { objAttributes.ObjectColor = Color.Yellow; }
@@ -244,11 +245,11 @@ namespace GarroVan.PlugIn
         {
             var rObject = doc.Objects.FindId(envelopGuid);
             // If the named display mode is not registered, it is imported from the ini file under
-            // Resources, which is resolved against the process working directory.
+            // Resources, in the folder the plug-in's assemblies are loaded from.
             var displayMode = DisplayModeDescription.FindByName("LS_Envelope");
             if (displayMode == null)
             {
-                displayMode = DisplayModeDescription.GetDisplayMode(DisplayModeDescription.ImportFromFile("Resources/LS_DisplayMode.ini"));
+                displayMode = DisplayModeDescription.GetDisplayMode(DisplayModeDescription.ImportFromFile(Path.Combine(Path.GetDirectoryName(typeof(RhinoService).Assembly.Location), "Resources", "LS_DisplayMode.ini")));
             }
             rObject.Attributes.SetDisplayModeOverride(displayMode);
             doc.Objects.ModifyAttributes(rObject, rObject.Attributes, true);
@@ -260,7 +261,7 @@ namespace GarroVan.PlugIn
             var displayMode = DisplayModeDescription.FindByName("LS_Object");
             if (displayMode == null)
             {
-                displayMode = DisplayModeDescription.GetDisplayMode(DisplayModeDescription.ImportFromFile("Resources/LS_Compartment_DisplayMode.ini"));
+                displayMode = DisplayModeDescription.GetDisplayMode(DisplayModeDescription.ImportFromFile(Path.Combine(Path.GetDirectoryName(typeof(RhinoService).Assembly.Location), "Resources", "LS_Compartment_DisplayMode.ini")));
             }
             rObject.Attributes.SetDisplayModeOverride(displayMode);
             doc.Objects.ModifyAttributes(rObject, rObject.Attributes, true);
@@ -280,7 +281,9 @@ namespace GarroVan.PlugIn
                 try
                 {
                     Guid objectRGuid = doc.Objects.Add(item);
-                    objectRGuids.Add(objectRGuid);
+                    // The document answers an empty id for an object it rejects.
+                    if (objectRGuid != Guid.Empty)
+                        objectRGuids.Add(objectRGuid);
                 }
                 catch (Exception)
                 { }
@@ -484,9 +487,9 @@ namespace GarroVan.PlugIn
                     }
                     else
                     {
-                        // Sum reports failure through its return value, so a true result is turned
-                        // into an exception and the whole calculation falls through to the catch.
-                        var isError = aggregateVmp.Sum(vmp);
+                        // Sum returns false on failure, which is turned into an exception so the
+                        // whole calculation falls through to the catch.
+                        var isError = !aggregateVmp.Sum(vmp);
                         if (isError)
                         {
                             throw new Exception("Failed to calculate aggregated VolumeMassProperties");
@@ -545,6 +548,10 @@ namespace GarroVan.PlugIn
             if (result.Status)
             {
                 var rids = AddObjects(result);
+                if (!rids.Any())
+                {
+                    return ObjectCreationResult.Error("The document rejected the boundry geometry.");
+                }
                 rids.ForEach(g =>
                 {
                     SetObjectColor(g, ColorPallette.Red);
@@ -566,6 +573,10 @@ namespace GarroVan.PlugIn
             if (result.Status)
             {
                 var rids = AddObjects(result);
+                if (!rids.Any())
+                {
+                    return ObjectCreationResult.Error("The document rejected the boundry geometry.");
+                }
                 rids.ForEach(g =>
                 {
                     SetObjectColor(g, ColorPallette.Blue);
@@ -587,6 +598,10 @@ namespace GarroVan.PlugIn
             if (result.Status)
             {
                 var rids = AddObjects(result);
+                if (!rids.Any())
+                {
+                    return ObjectCreationResult.Error("The document rejected the boundry geometry.");
+                }
                 rids.ForEach(g =>
                 {
                     SetObjectColor(g, ColorPallette.Green);
@@ -651,8 +666,7 @@ namespace GarroVan.PlugIn
                 var gId = (item as RhinoBoundedGeometry).CustomObjectId ?? Guid.Empty;
                 var rObj = doc.Objects.Find(gId);
 
-                // If the custom object is not found, the result still reports success with
-                // Guid.Empty as the only id.
+                // If the custom object is not found, an error result is returned.
                 Guid rhinoId = new Guid();
                 if (rObj != null)
                 {
@@ -691,6 +705,10 @@ namespace GarroVan.PlugIn
                         }
                     }
 
+                }
+                else
+                {
+                    return ObjectCreationResult.Error("Custom object not found");
                 }
                 doc.Views.Redraw();
                 return ObjectCreationResult.Success(new List<Guid> { rhinoId });
@@ -903,7 +921,8 @@ namespace GarroVan.PlugIn
                 var obj = GetObject(item.RhinoIds.FirstOrDefault());
 
             }
-            var ntcnd = new SectionNamesConduit();
+            // One conduit is kept, so repeated calls enable the same one.
+            var ntcnd = sectionNamesConduit ??= new SectionNamesConduit();
             ntcnd.Enabled = true;
             Redraw();
         }
