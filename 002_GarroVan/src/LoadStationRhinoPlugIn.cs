@@ -62,7 +62,9 @@ namespace GarroVan
 
         private void RhinoDoc_NewDocument(object sender, DocumentEventArgs e)
         {
-            RhinoService.SetActiveDoc(e.Document);
+            // The services may not exist yet when a file opens before the first idle tick; they
+            // are then created on the active document.
+            RhinoService?.SetActiveDoc(e.Document);
         }
 
         private void RhinoApp_Idle(object sender, EventArgs e)
@@ -167,7 +169,7 @@ namespace GarroVan
             // calls.
             RhinoService.ObjectDeleted -= RhinoService_ObjectDeleted;
             RhinoService.ObjectDeleted += RhinoService_ObjectDeleted;
-            // This handler is added on every call with no removal, so repeated calls add it again.
+            ProjectManager.EnvelopeSelected -= ProjectManager_envelopeSelected;
             ProjectManager.EnvelopeSelected += ProjectManager_envelopeSelected;
 
             if (FrameScaleConduit == null)
@@ -235,9 +237,10 @@ namespace GarroVan
 
         protected override void ReadDocument(RhinoDoc doc, BinaryArchiveReader archive, FileReadOptions options)
         {
+            string json = null;
             try
             {
-                var json = archive.ReadString();
+                json = archive.ReadString();
                 if (!string.IsNullOrEmpty(json))
                 {
                     // Replace makes the JSON values overwrite collections the constructor already
@@ -257,8 +260,11 @@ namespace GarroVan
                 else
                     InitProject();
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                // Stored project data that cannot be loaded is reported; a file without any is not.
+                if (!string.IsNullOrEmpty(json))
+                    MessageBox.Show("Error reading the Load Station project: " + ex.Message);
             }
         }
 
@@ -347,9 +353,9 @@ namespace GarroVan
                 case UnitSystem.Kilometers:
                     return 0.001;
                 case UnitSystem.Megameters:
-                    return 0.0001;
+                    return 0.000001;
                 case UnitSystem.Gigameters:
-                    return 0.00001;
+                    return 0.000000001;
                 case UnitSystem.Microinches:
                     return 1.0;
                 case UnitSystem.Mils:
@@ -379,9 +385,11 @@ namespace GarroVan
                 case UnitSystem.Unset:
                     return 1.0;
                 case UnitSystem.Microns:
+                    return 1000000.0;
                 case UnitSystem.Angstroms:
+                    return 10000000000.0;
                 case UnitSystem.Nanometers:
-                    return 1.0;
+                    return 1000000000.0;
             }
             return 1.0;
         }
