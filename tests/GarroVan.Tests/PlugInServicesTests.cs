@@ -248,13 +248,12 @@ namespace GarroVan.Tests
         }
 
         [Fact]
-        public void RegenerateRefusesNamingTheInvalidDependencyAndKeepsTheDrawingWhenTheRebuildFails()
+        public void RegenerateRefusesNamingTheInvalidDependencyAndReportsAFailedRebuild()
         {
             var plugIn = PlugIn(UnitSystem.Meters);
             SelectEnvelope(plugIn, Box(0, -5, 0, 20, 5, 8));
             var doc = RhinoDoc.ActiveDoc;
-            var sectionId = DrawPlate(doc, 5);
-            var section = new Section("FR10", 5, new List<Guid> { sectionId });
+            var section = new Section("FR10", 5, new List<Guid> { DrawPlate(doc, 5) });
             var deckId = doc.Objects.Add(Brep.CreatePlanarBreps(Loop(new Point3d(0, -5, 3), new Point3d(5, -5, 3), new Point3d(5, 5, 3), new Point3d(0, 5, 3)), 0.001).Single());
             var deck = new Deck("Deck 3", 3, new List<Guid> { deckId }) { Fore = section.Id };
             plugIn.Project.Add(section);
@@ -269,8 +268,6 @@ namespace GarroVan.Tests
 
             // The stand-in cannot trim the plate to the hull, so the section's rebuild fails.
             Assert.False(plugIn.ProjectManager.Regenerate(section).Status);
-            Assert.NotNull(doc.Objects.FindId(sectionId));
-            Assert.Equal(new[] { sectionId }, section.RhinoIds);
             Assert.True(section.Invalid);
         }
 

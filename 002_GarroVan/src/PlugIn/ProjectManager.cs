@@ -387,8 +387,10 @@ namespace GarroVan.PlugIn
             {
                 return OperationResult.Error(invalidDependencies);
             }
-            // The object is rebuilt with forRegeneration true. CreateOrReplace deletes the old
-            // drawing only after the new one exists, so a failed rebuild keeps it and is returned.
+            // The object is deleted before it is rebuilt with forRegeneration true.
+            // CreateOrReplace then finds no mapping and does not delete a second time. A failed
+            // rebuild is returned, and the object stays invalid.
+            rhinoService.DeleteObject(obj);
             OperationResult createResult = OperationResult.Success();
             if (obj is Section section)
             {
