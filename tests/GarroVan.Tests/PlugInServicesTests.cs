@@ -120,7 +120,17 @@ namespace GarroVan.Tests
             // As ExportViewModel.Export does.
             var meshes = meshExporter.Export(new Progress<string>(), CancellationToken.None);
             var path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".cxml");
-            new CxmlSerializer().Serialize(s.ProjectManager, meshes, path, UnitSystem.Millimeters);
+            // On a machine whose culture writes decimal commas.
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                new CxmlSerializer().Serialize(s.ProjectManager, meshes, path, UnitSystem.Millimeters);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
             var file = XDocument.Load(path);
             File.Delete(path);
 
@@ -136,6 +146,13 @@ namespace GarroVan.Tests
             Assert.Equal(1600.0, Number(volumes["Envelope"], "volume"), 3);
             Assert.Equal(10.0, Number(volumes["Envelope"], "lcb"), 3);
             Assert.Equal(4.0, Number(volumes["Envelope"], "vcb"), 3);
+
+            // Y is negated, so the tank's 1 to 4 m span is written from -4 to -1 m.
+            var compartments = file.Descendants("compartment").ToDictionary(c => c.Attribute("name").Value);
+            Assert.Equal(-4.0, Number(compartments["Tank 1"].Element("min_extent").Element("vertex"), "y"), 3);
+            Assert.Equal(-1.0, Number(compartments["Tank 1"].Element("max_extent").Element("vertex"), "y"), 3);
+            Assert.Equal("false", compartments["Tank 1"].Attribute("buoyant").Value);
+            Assert.Equal("true", compartments["Envelope"].Attribute("buoyant").Value);
 
             // A hull drawn as a mesh gives no brep: the envelope is left out, the tank still comes.
             s.Project.Envelope = new Envelope(s.Doc.Objects.Add(MeshOf(Box(0, -5000, 0, 20000, 5000, 8000))));

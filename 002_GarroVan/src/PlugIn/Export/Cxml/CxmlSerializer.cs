@@ -1,6 +1,7 @@
 using GarroVan.Core.Data.Base;
 using MgLoadCore.Geometry;
 using Rhino;
+using System.Globalization;
 using System.IO;
 using System.Xml.Serialization;
 
@@ -46,7 +47,7 @@ namespace GarroVan.PlugIn.Export.Cxml
             double scaleCoeff = RhinoMath.UnitScale(unitSystem, UnitSystem.Meters);
             // One UTC timestamp is shared by the frame table and the category list. Each
             // compartment gets its own timestamp when it is mapped.
-            var creationTime = DateTime.UtcNow.ToString("yyyy-MM-ddTHH:mm:ssZ");
+            var creationTime = DateTime.UtcNow.ToString("yyyy-MM-ddTHH:mm:ssZ", CultureInfo.InvariantCulture);
             var projectedShip = project.GetShip();
 
             var compartmentDtos = project.GetCompartments().Select(c =>
@@ -81,31 +82,31 @@ namespace GarroVan.PlugIn.Export.Cxml
                     MainDimensions = new MainDimensions
                     {
                         ShipId = projectedShip.Specification.Name,
-                        Loa = projectedShip.Dimensions.LengthOverAll.Scale(scaleCoeff).ToString("F6"),
-                        Lpp = projectedShip.Dimensions.LengthBetweenPerpendiculars.Scale(scaleCoeff).ToString("F6"),
-                        Beam = projectedShip.Dimensions.Beam.Scale(scaleCoeff).ToString("F6"),
-                        Draft = projectedShip.Dimensions.Draught.Scale(scaleCoeff).ToString("F6"),
-                        MaxDepth = projectedShip.Dimensions.Depth.Scale(scaleCoeff).ToString("F6"),
+                        Loa = projectedShip.Dimensions.LengthOverAll.Scale(scaleCoeff).ToString("F6", CultureInfo.InvariantCulture),
+                        Lpp = projectedShip.Dimensions.LengthBetweenPerpendiculars.Scale(scaleCoeff).ToString("F6", CultureInfo.InvariantCulture),
+                        Beam = projectedShip.Dimensions.Beam.Scale(scaleCoeff).ToString("F6", CultureInfo.InvariantCulture),
+                        Draft = projectedShip.Dimensions.Draught.Scale(scaleCoeff).ToString("F6", CultureInfo.InvariantCulture),
+                        MaxDepth = projectedShip.Dimensions.Depth.Scale(scaleCoeff).ToString("F6", CultureInfo.InvariantCulture),
                         HalfSiding = "0.000000",
                         RiseOfFloor = "0.000000",
                         BilgeRadius = "0.000000",
                         RakeOfKeel = "0.000000",
-                        SternOh = projectedShip.Dimensions.SternOverhang.Scale(scaleCoeff).ToString("F6"),
-                        StemOh = projectedShip.Dimensions.StemOverhang.Scale(scaleCoeff).ToString("F6"),
-                        MaximumZ = projectedShip.Dimensions.MaximumZ.Scale(scaleCoeff).ToString("F6"),
-                        MinimumZ = projectedShip.Dimensions.MinimumZ.Scale(scaleCoeff).ToString("F6"),
-                        ShellThickness = projectedShip.Dimensions.ShellThickness.Scale(scaleCoeff).ToString("F6"),
-                        KeelThickness = projectedShip.Dimensions.KeelThickness.Scale(scaleCoeff).ToString("F6"),
+                        SternOh = projectedShip.Dimensions.SternOverhang.Scale(scaleCoeff).ToString("F6", CultureInfo.InvariantCulture),
+                        StemOh = projectedShip.Dimensions.StemOverhang.Scale(scaleCoeff).ToString("F6", CultureInfo.InvariantCulture),
+                        MaximumZ = projectedShip.Dimensions.MaximumZ.Scale(scaleCoeff).ToString("F6", CultureInfo.InvariantCulture),
+                        MinimumZ = projectedShip.Dimensions.MinimumZ.Scale(scaleCoeff).ToString("F6", CultureInfo.InvariantCulture),
+                        ShellThickness = projectedShip.Dimensions.ShellThickness.Scale(scaleCoeff).ToString("F6", CultureInfo.InvariantCulture),
+                        KeelThickness = projectedShip.Dimensions.KeelThickness.Scale(scaleCoeff).ToString("F6", CultureInfo.InvariantCulture),
                     },
                     ShipClassification = new ShipClassification
                     {
                         YardNo = projectedShip.Specification.YardNo,
-                        ImoNumber = projectedShip.Specification.ImoNumber.ToString("F0"),
-                        GrossTonnage = projectedShip.Specification.GrossTonnage.ToString("F0"),
-                        NetTonnage = projectedShip.Specification.NetTonnage.ToString("F0"),
-                        Displacement = projectedShip.Specification.Displacement.ToString("F6"),
-                        Lightship = projectedShip.Specification.Lightship.ToString("F6"),
-                        LoadDraft = projectedShip.Specification.LoadedDraught.ToString("F6"),
+                        ImoNumber = projectedShip.Specification.ImoNumber.ToString("F0", CultureInfo.InvariantCulture),
+                        GrossTonnage = projectedShip.Specification.GrossTonnage.ToString("F0", CultureInfo.InvariantCulture),
+                        NetTonnage = projectedShip.Specification.NetTonnage.ToString("F0", CultureInfo.InvariantCulture),
+                        Displacement = projectedShip.Specification.Displacement.ToString("F6", CultureInfo.InvariantCulture),
+                        Lightship = projectedShip.Specification.Lightship.ToString("F6", CultureInfo.InvariantCulture),
+                        LoadDraft = projectedShip.Specification.LoadedDraught.ToString("F6", CultureInfo.InvariantCulture),
                         Company = projectedShip.Specification.Company,
                         Person = projectedShip.Specification.Person,
                         Comments = projectedShip.Specification.Comments,
@@ -116,18 +117,18 @@ namespace GarroVan.PlugIn.Export.Cxml
                         Flag = projectedShip.Specification.Flag,
                         PortOfRegistry = projectedShip.Specification.PortOfRegistery,
                         Builder = projectedShip.Specification.Builder,
-                        YearOfBuild = projectedShip.Specification.Year.ToString("F0"),
+                        YearOfBuild = projectedShip.Specification.Year.ToString("F0", CultureInfo.InvariantCulture),
                     },
                     FrameTable = new FrameTable
                     {
-                        OriginToFrame0 = projectedShip.FrameTableDefinition.OriginToZero.Scale(scaleCoeff).ToString("F6"),
+                        OriginToFrame0 = projectedShip.FrameTableDefinition.OriginToZero.Scale(scaleCoeff).ToString("F6", CultureInfo.InvariantCulture),
                         Direction = projectedShip.FrameTableDefinition.Direction.ToString(),
                         Modified = creationTime,
                         FrameSpacings = projectedShip.FrameTableDefinition.FrameSpacing.Select(fs =>
                        new FrameSpacing
                        {
-                           From = fs.FrameNo.ToString(),
-                           Spacing = fs.Spacing.Scale(scaleCoeff).ToString("F6"),
+                           From = fs.FrameNo.ToString(CultureInfo.InvariantCulture),
+                           Spacing = fs.Spacing.Scale(scaleCoeff).ToString("F6", CultureInfo.InvariantCulture),
                        }).ToList(),
                     }
                 },
@@ -143,8 +144,8 @@ namespace GarroVan.PlugIn.Export.Cxml
                             Id = c.CategoryId,
                             Name = c.Name,
                             DefaultContents = c.DefaultContentName,
-                            DefaultDamperm = c.DamagePerm.ToString("F6"),
-                            MaxFillingPct = c.MaxFillingPerc.ToString("F6"),
+                            DefaultDamperm = c.DamagePerm.ToString("F6", CultureInfo.InvariantCulture),
+                            MaxFillingPct = c.MaxFillingPerc.ToString("F6", CultureInfo.InvariantCulture),
                         }).ToList(),
                     },
                     CompartmentsList = compartmentDtos
@@ -167,7 +168,8 @@ namespace GarroVan.PlugIn.Export.Cxml
         /// <summary>
         /// Maps one compartment and its mesh to the XML compartment: a facet list, total volume
         /// with centre of buoyancy, bounding extents and the vertex list. Positions are multiplied
-        /// by scale, and Y is negated in the written vertices and extents.
+        /// by scale, and Y is negated in the written vertices and extents, so the minimum extent
+        /// takes the negated largest Y. Numbers are written in the invariant culture.
         /// </summary>
         private Compartment MapCompartmentTpCxmlCompartment(GarroVan.Core.Data.Compartment lsComp, MeshExtractionResult extractionResult, double scale, GarroVan.Core.Data.Category category = null)
         {
@@ -197,11 +199,11 @@ namespace GarroVan.PlugIn.Export.Cxml
                     I0 = i0.ToString(),
                     I1 = i2.ToString(),
                     I2 = i1.ToString(),
-                    Cgx = facetCovDto.X.ToString("F6"),
-                    Cgy = facetCovDto.Y.ToString("F6"),
-                    Cgz = facetCovDto.Z.ToString("F6"),
-                    DA = SignedAreaOfATriangle(p0, p1, p2).ToString("F6"),
-                    DV = SignedVolumeOfATetrahedron(p0, p1, p2, meshCov).ToString("F6"),
+                    Cgx = facetCovDto.X.ToString("F6", CultureInfo.InvariantCulture),
+                    Cgy = facetCovDto.Y.ToString("F6", CultureInfo.InvariantCulture),
+                    Cgz = facetCovDto.Z.ToString("F6", CultureInfo.InvariantCulture),
+                    DA = SignedAreaOfATriangle(p0, p1, p2).ToString("F6", CultureInfo.InvariantCulture),
+                    DV = SignedVolumeOfATetrahedron(p0, p1, p2, meshCov).ToString("F6", CultureInfo.InvariantCulture),
                 });
             }
 
@@ -212,36 +214,36 @@ namespace GarroVan.PlugIn.Export.Cxml
                 Payload = "false",
                 Type = "facet",
                 Perm = "100.000000",
-                Damperm = category?.DamagePerm.ToString("F6") ?? "100.000000",
-                Buoyant = (lsComp is GarroVan.Core.Data.Envelope).ToString(),
+                Damperm = category?.DamagePerm.ToString("F6", CultureInfo.InvariantCulture) ?? "100.000000",
+                Buoyant = (lsComp is GarroVan.Core.Data.Envelope).ToString().ToLowerInvariant(),
                 Category = category?.Name ?? string.Empty,
-                Modified = DateTime.UtcNow.ToString("yyyy-MM-ddTHH:mm:ssZ"),
+                Modified = DateTime.UtcNow.ToString("yyyy-MM-ddTHH:mm:ssZ", CultureInfo.InvariantCulture),
                 TotalVolume = new TotalVolume()
                 {
                     Mp = new Mp()
                     {
-                        Volume = extractionResult.Mesh.Volume.GetValueOrDefault().Scale(scale * scale * scale).ToString("F6"),
-                        Lcb = meshCov.X.ToString("F6"),
-                        Tcb = meshCov.Y.ToString("F6"),
-                        Vcb = meshCov.Z.ToString("F6"),
+                        Volume = extractionResult.Mesh.Volume.GetValueOrDefault().Scale(scale * scale * scale).ToString("F6", CultureInfo.InvariantCulture),
+                        Lcb = meshCov.X.ToString("F6", CultureInfo.InvariantCulture),
+                        Tcb = meshCov.Y.ToString("F6", CultureInfo.InvariantCulture),
+                        Vcb = meshCov.Z.ToString("F6", CultureInfo.InvariantCulture),
                     }
                 },
                 MinExtent = new Extent
                 {
                     Vertex = new Vertex
                     {
-                        X = ((double)extractionResult.Mesh.Bounds.MinX).Scale(scale).ToString("F6"),
-                        Y = ((double)extractionResult.Mesh.Bounds.MinY).Scale(-1 * scale).ToString("F6"),
-                        Z = ((double)extractionResult.Mesh.Bounds.Location.Z).Scale(scale).ToString("F6"),
+                        X = ((double)extractionResult.Mesh.Bounds.MinX).Scale(scale).ToString("F6", CultureInfo.InvariantCulture),
+                        Y = ((double)extractionResult.Mesh.Bounds.MaxY).Scale(-1 * scale).ToString("F6", CultureInfo.InvariantCulture),
+                        Z = ((double)extractionResult.Mesh.Bounds.Location.Z).Scale(scale).ToString("F6", CultureInfo.InvariantCulture),
                     }
                 },
                 MaxExtent = new Extent
                 {
                     Vertex = new Vertex
                     {
-                        X = ((double)extractionResult.Mesh.Bounds.MaxX).Scale(scale).ToString("F6"),
-                        Y = ((double)extractionResult.Mesh.Bounds.MaxY).Scale(-1 * scale).ToString("F6"),
-                        Z = (((double)extractionResult.Mesh.Bounds.Location.Z).Scale(scale) + ((double)extractionResult.Mesh.Bounds.SizeZ).Scale(scale)).ToString("F6"),
+                        X = ((double)extractionResult.Mesh.Bounds.MaxX).Scale(scale).ToString("F6", CultureInfo.InvariantCulture),
+                        Y = ((double)extractionResult.Mesh.Bounds.MinY).Scale(-1 * scale).ToString("F6", CultureInfo.InvariantCulture),
+                        Z = (((double)extractionResult.Mesh.Bounds.Location.Z).Scale(scale) + ((double)extractionResult.Mesh.Bounds.SizeZ).Scale(scale)).ToString("F6", CultureInfo.InvariantCulture),
                     }
                 },
                 Faces = new Faces
@@ -252,9 +254,9 @@ namespace GarroVan.PlugIn.Export.Cxml
                         {
                             VertexList = extractionResult.Mesh.Positions.Select(p => new Vertex
                             {
-                                X = p.X.Scale(scale).ToString("F6"),
-                                Y = p.Y.Scale(-1.0 * scale).ToString("F6"),
-                                Z = p.Z.Scale(scale).ToString("F6"),
+                                X = p.X.Scale(scale).ToString("F6", CultureInfo.InvariantCulture),
+                                Y = p.Y.Scale(-1.0 * scale).ToString("F6", CultureInfo.InvariantCulture),
+                                Z = p.Z.Scale(scale).ToString("F6", CultureInfo.InvariantCulture),
                             }).ToList(),
                         },
                         Facets = new Facets()
