@@ -10,6 +10,7 @@ using GarroVan.Core.Data.Surfaces;
 using GarroVan.PlugIn;
 using GarroVan.PlugIn.Export;
 using GarroVan.PlugIn.RhinoHelpers;
+using GarroVan.PlugIn.Views;
 using GarroVan.PlugIn.Views.CompartmentInfo;
 using GarroVan.PlugIn.Views.EnvelopeInfo;
 using GarroVan.PlugIn.Views.SectionCreationView;
@@ -99,6 +100,21 @@ namespace GarroVan.Tests
         /// </summary>
         static void SetVisibility(ProjectManager projectManager, RhinoMappedObject data, bool isVisible) =>
             typeof(ProjectManager).GetMethod("SetVisibility", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(projectManager, new object[] { data, isVisible, false });
+
+        /// <summary>
+        /// Runs a view's Calculate command as its button does and waits until the progress is
+        /// hidden; gives the error shown, or null.
+        /// </summary>
+        static async Task<string> RunCalculate(LoadStationWindowBaseViewModel viewModel, System.Windows.Input.ICommand calculate)
+        {
+            string error = null;
+            viewModel.ShowErrorMessage += (sender, message) => error = message;
+            var hidden = new TaskCompletionSource<bool>();
+            viewModel.HideProgress += (sender, andClose) => hidden.TrySetResult(andClose);
+            calculate.Execute(null);
+            Assert.Same(hidden.Task, await Task.WhenAny(hidden.Task, Task.Delay(10000)));
+            return error;
+        }
 
         static double Number(XElement element, string attribute) => double.Parse(element.Attribute(attribute).Value, CultureInfo.InvariantCulture);
 
@@ -191,7 +207,7 @@ namespace GarroVan.Tests
         }
 
         [Fact]
-        public void HullHydrostaticsWithTrimAreComputedInMetresInAMillimetreDocument()
+        public async Task HullHydrostaticsWithTrimAreComputedInMetresInAMillimetreDocument()
         {
             var plugIn = PlugIn(UnitSystem.Millimeters);
             var envelope = SelectEnvelope(plugIn, Box(0, -5000, 0, 20000, 5000, 8000));
@@ -220,10 +236,20 @@ namespace GarroVan.Tests
             Assert.Equal("Draught step must be greater than zero.", error);
             Assert.Same(stored, envelope.HydrostaticTable);
             Assert.Same(row, Assert.Single(viewModel.Rows));
+
+            // A hull drawn as a mesh has no mesh built and none can be extracted: the view opens,
+            // and calculating shows the failure and hides the progress.
+            var hullMesh = new Mesh();
+            foreach (var faceMesh in Mesh.CreateFromBrep(Box(0, -5000, 0, 20000, 5000, 8000), MeshingParameters.Default))
+                hullMesh.Append(faceMesh);
+            var meshHull = new Envelope(RhinoDoc.ActiveDoc.Objects.Add(hullMesh));
+            var failing = new EnvelopeInfoViewViewModel(meshHull, plugIn.ProjectManager, plugIn.RhinoService);
+            Assert.Equal(0, failing.DraughtTo);
+            Assert.NotNull(await RunCalculate(failing, failing.Calculate));
         }
 
         [Fact]
-        public void TankCalibrationGivesTheVolumeBelowEachSoundingAndReopensInModelUnits()
+        public async Task TankCalibrationGivesTheVolumeBelowEachSoundingAndReopensInModelUnits()
         {
             var plugIn = PlugIn(UnitSystem.Millimeters);
             SelectEnvelope(plugIn, Box(0, -5000, 0, 20000, 5000, 8000));
@@ -245,6 +271,13 @@ namespace GarroVan.Tests
 
             var reopened = new CompartmentInfoViewViewModel(tank, plugIn.ProjectManager, plugIn.RhinoService);
             Assert.Equal(new[] { 0.0, 3000.0, 1000.0, 1000.0 }, new[] { reopened.SoundingFrom, reopened.SoundingTo, reopened.SoundingStep, reopened.Trim }.Select(v => Math.Round(v, 6)));
+
+            // A new tank whose mesh is not extracted yet opens; a zero step is shown as an error
+            // and the progress is hidden.
+            var newTank = new Compartment("Tank 2", new List<Guid> { RhinoDoc.ActiveDoc.Objects.Add(Box(8000, 1000, 500, 12000, 4000, 3500)) }, null, null, null, null, null, null);
+            plugIn.Project.Add(newTank);
+            var failing = new CompartmentInfoViewViewModel(newTank, plugIn.ProjectManager, plugIn.RhinoService) { SoundingStep = 0 };
+            Assert.Equal("Sounding step must be greater than zero.", await RunCalculate(failing, failing.Calculate));
         }
 
         [Fact]

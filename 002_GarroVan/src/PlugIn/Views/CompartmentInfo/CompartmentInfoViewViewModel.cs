@@ -46,14 +46,14 @@ namespace GarroVan.PlugIn.Views.CompartmentInfo
             {
                 // Default table covers the full height of the compartment in steps of one tenth of
                 // a metre; for example, a 12 m tall tank in millimetres shows an end of 12000 and a
-                // step of 100.
+                // step of 100. The end is zero while the compartment has no mesh yet.
                 TankCalibration = new TankCalibration
                 {
                     CompartmentId = compartment.CompartmentId,
                     Heel = 0.0,
                     Trim = 0.0,
                     SoundingStart = 0.0,
-                    SoundingEnd = compartment.Geometry.Bounds.SizeZ,
+                    SoundingEnd = compartment.Geometry?.Bounds.SizeZ ?? 0,
                     SoundingStep = 0.1
                 };
             }
@@ -214,10 +214,18 @@ namespace GarroVan.PlugIn.Views.CompartmentInfo
         {
 
             RaiseShowProgress("Calculating...");
-            await Task.Run(() =>
+            // A failure is shown as an error and the progress is still hidden.
+            try
             {
-                CalculateCalibration();
-            });
+                await Task.Run(() =>
+                {
+                    CalculateCalibration();
+                });
+            }
+            catch (Exception ex)
+            {
+                RaiseShowErrorMessage(ex.Message);
+            }
 
            
             // Keeps the progress dialog up for at least a second after the calculation finishes;

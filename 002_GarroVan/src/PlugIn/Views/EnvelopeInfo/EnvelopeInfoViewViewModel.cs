@@ -24,7 +24,8 @@ namespace GarroVan.PlugIn.Views.EnvelopeInfo
             this.projectManager = projectManager;
             this.rhinoService = rhinoService;
             // A table stored on the envelope is reused; otherwise defaults span from zero to the
-            // top of the hull bounds, stepping 0.1 m. Tables are kept in metres.
+            // top of the hull bounds (zero while the hull has no mesh yet), stepping 0.1 m.
+            // Tables are kept in metres.
             var hydrostaticTable = envelope.HydrostaticTable;
             if (hydrostaticTable != null)
                 HydrostaticTable = hydrostaticTable;
@@ -32,7 +33,7 @@ namespace GarroVan.PlugIn.Views.EnvelopeInfo
                 HydrostaticTable = new HydrostaticTable
                 {
                     DraughtFrom = 0,
-                    DraughtTo = envelope.Geometry.Bounds.MaxZ,
+                    DraughtTo = envelope.Geometry?.Bounds.MaxZ ?? 0,
                     WaterDensity = 1.025,
                     DraughtStep = 0.1
                 };
@@ -158,8 +159,16 @@ namespace GarroVan.PlugIn.Views.EnvelopeInfo
                 {
                     RaiseShowProgress("Calculating...");
                     // The calculation runs off the UI thread; the property change it raises there
-                    // relies on the binding layer to marshal it.
-                    await Task.Run(() => { CalculateCalibration(); });
+                    // relies on the binding layer to marshal it. A failure is shown as an error and
+                    // the progress is still hidden.
+                    try
+                    {
+                        await Task.Run(() => { CalculateCalibration(); });
+                    }
+                    catch (Exception ex)
+                    {
+                        RaiseShowErrorMessage(ex.Message);
+                    }
 
                     // The progress indicator is held for one second more so it stays visible even
                     // when the calculation finishes at once.
