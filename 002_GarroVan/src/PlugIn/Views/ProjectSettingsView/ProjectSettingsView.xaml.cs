@@ -23,7 +23,7 @@ namespace GarroVan.PlugIn.Views.ProjectSettingsView
         private SemaphoreSlim semaphore = new SemaphoreSlim(1, 1);
 
         /// <summary>
-        /// The window subscribes to the view model's events. OnClosed unsubscribes from most of
+        /// The window subscribes to the view model's events. OnClosed unsubscribes from all of
         /// them.
         /// </summary>
         public ProjectSettingsView(ProjectSettingsViewModel viewModel)
@@ -44,8 +44,9 @@ namespace GarroVan.PlugIn.Views.ProjectSettingsView
         private async void ViewModel_ShowErrorMessage(object? sender, string e)
         {
             // Called from an async void handler, so an exception thrown here is not observed by
-            // the view model.
-            await this.ShowMessageAsync("Error" ,e);
+            // the view model. Marshalled to the UI thread because the export may raise errors
+            // from a worker.
+            await Dispatcher.Invoke(() => this.ShowMessageAsync("Error" ,e));
         }
 
         private void ViewModel_OnLogout(object? sender, EventArgs e)
@@ -130,20 +131,28 @@ namespace GarroVan.PlugIn.Views.ProjectSettingsView
 
         private async void Vm_HideProgress(object? sender, bool e)
         {
+            // Waits for a dialog that is still opening, so that this hide closes it.
+            await semaphore.WaitAsync();
             try
             {
                 if (this.progressDialogController != null)
                 {
                     // The dialog is unhooked and cleared only after it has finished closing, so a
-                    // new dialog cannot open while this one is still closing.
-                    await this.progressDialogController.CloseAsync();
-
-                    this.progressDialogController.Canceled -= this.ProgressDialogController_Canceled;
-                    this.progressDialogController = null;
-
-                    if (e)
+                    // new dialog cannot open while this one is still closing. A dialog that fails
+                    // to close is dropped all the same, and a requested close still happens.
+                    try
                     {
-                        Close();
+                        await this.progressDialogController.CloseAsync();
+                    }
+                    finally
+                    {
+                        this.progressDialogController.Canceled -= this.ProgressDialogController_Canceled;
+                        this.progressDialogController = null;
+
+                        if (e)
+                        {
+                            Close();
+                        }
                     }
                 }
             }
@@ -151,16 +160,21 @@ namespace GarroVan.PlugIn.Views.ProjectSettingsView
             {
 
             }
+            finally
+            {
+                semaphore.Release();
+            }
         }
 
         /// <summary>
-        /// ShowErrorMessage stays subscribed. The static Instance keeps this view model alive after
-        /// the window closes.
+        /// The static Instance keeps this view model alive after the window closes, so every
+        /// handler is removed here.
         /// </summary>
         protected override void OnClosed(EventArgs e)
         {
             viewModel.OnSave -= this.ViewModel_OnSave;
             viewModel.OnLogout -= this.ViewModel_OnLogout;
+            viewModel.ShowErrorMessage -= this.ViewModel_ShowErrorMessage;
 
             viewModel.ShowProgress -= Vm_ShowProgress;
             viewModel.HideProgress -= Vm_HideProgress;

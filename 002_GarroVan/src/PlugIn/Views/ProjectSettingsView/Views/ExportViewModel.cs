@@ -114,6 +114,7 @@ namespace GarroVan.PlugIn.Views.ProjectSettingsView.Views
                                catch(Exception ex)
                                {
                                    Print("FAILED.");
+                                   RaiseShowErrorMessage(ex.Message);
                                }
 
                            });
@@ -124,9 +125,10 @@ namespace GarroVan.PlugIn.Views.ProjectSettingsView.Views
                             RaiseShowErrorMessage("Operation cancelled");
                             Print("CANCELLED.");
                         }
-                        catch (Exception)
+                        catch (Exception ex)
                         {
                             Print("FAILED.");
+                            RaiseShowErrorMessage(ex.Message);
                         }
 
                         // The pause keeps the progress dialog up long enough to read before it is
