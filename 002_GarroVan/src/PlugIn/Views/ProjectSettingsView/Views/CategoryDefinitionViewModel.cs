@@ -79,7 +79,7 @@ namespace GarroVan.PlugIn.Views.ProjectSettingsView.Views
 
 
 
-                        System.Windows.Forms.ColorDialog colorDialog = new System.Windows.Forms.ColorDialog();
+                        using System.Windows.Forms.ColorDialog colorDialog = new System.Windows.Forms.ColorDialog();
 
                         if (colorDialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
                         {
