@@ -239,10 +239,7 @@ namespace GarroVan.Tests
 
             // A hull drawn as a mesh has no mesh built and none can be extracted: the view opens,
             // and calculating shows the failure and hides the progress.
-            var hullMesh = new Mesh();
-            foreach (var faceMesh in Mesh.CreateFromBrep(Box(0, -5000, 0, 20000, 5000, 8000), MeshingParameters.Default))
-                hullMesh.Append(faceMesh);
-            var meshHull = new Envelope(RhinoDoc.ActiveDoc.Objects.Add(hullMesh));
+            var meshHull = new Envelope(RhinoDoc.ActiveDoc.Objects.Add(MeshOf(Box(0, -5000, 0, 20000, 5000, 8000))));
             var failing = new EnvelopeInfoViewViewModel(meshHull, plugIn.ProjectManager, plugIn.RhinoService);
             Assert.Equal(0, failing.DraughtTo);
             Assert.NotNull(await RunCalculate(failing, failing.Calculate));
