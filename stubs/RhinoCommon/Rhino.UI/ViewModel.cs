@@ -9,11 +9,5 @@ namespace Rhino.UI
         public event PropertyChangedEventHandler PropertyChanged;
 
         protected void RaisePropertyChanged(string memberName) => PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(memberName));
-
-        /// <summary>
-        /// Tells the bound views that the property's value is to be read and checked again; raised as
-        /// PropertyChanged (at once here; Rhino may raise it a moment later).
-        /// </summary>
-        protected void RaiseInvalidPropertyValue(string memberName) => RaisePropertyChanged(memberName);
     }
 }

@@ -474,14 +474,14 @@ public class TreeViewItemViewModel : ViewModel
             // its children.
             parentViewModel?.RaiseVisibilityChanged();
         }
-        RaiseInvalidPropertyValue(nameof(ShowButtonVisibility));
-        RaiseInvalidPropertyValue(nameof(HideButtonVisibility));
+        RaisePropertyChanged(nameof(ShowButtonVisibility));
+        RaisePropertyChanged(nameof(HideButtonVisibility));
     });
 
     private void RaiseVisibilityChanged()
     {
-        RaiseInvalidPropertyValue(nameof(ShowButtonVisibility));
-        RaiseInvalidPropertyValue(nameof(HideButtonVisibility));
+        RaisePropertyChanged(nameof(ShowButtonVisibility));
+        RaisePropertyChanged(nameof(HideButtonVisibility));
     }
     private RelayCommand hideItem;
     public RelayCommand HideItem => hideItem ??= new RelayCommand(() =>
@@ -500,8 +500,8 @@ public class TreeViewItemViewModel : ViewModel
             parentViewModel?.RaiseVisibilityChanged();
         }
 
-        RaiseInvalidPropertyValue(nameof(ShowButtonVisibility));
-        RaiseInvalidPropertyValue(nameof(HideButtonVisibility));
+        RaisePropertyChanged(nameof(ShowButtonVisibility));
+        RaisePropertyChanged(nameof(HideButtonVisibility));
     });
 
     private RelayCommand regenerate;
