@@ -55,13 +55,13 @@ namespace GarroVan.Core.Data
         /// <summary>
         /// Creates a copy of the contour with a given position.
         /// </summary>
-        /// <param name="offsetPosition">Position for copied object</param>
+        /// <param name="position">Position for copied object</param>
         /// <returns></returns>
-        public Contour GetCopyWithPosition(double offsetPosition)
+        public Contour GetCopyWithPosition(double position)
         {
             return new Contour()
             {
-                Position = offsetPosition,
+                Position = position,
                 Offset = Offset,
                 Details = Details.Select(d => d.GetCopy(0)).ToList()
             };

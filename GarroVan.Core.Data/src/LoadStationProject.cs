@@ -56,8 +56,7 @@ namespace GarroVan.Core.Data
             {
                 if (_allObjects == null)
                 {
-                    // AddRange is an extension not shown here; whether a duplicate id across two
-                    // dictionaries throws or is skipped depends on it.
+                    // AddRange uses Dictionary.Add, so an id held in two dictionaries throws.
                     _allObjects = new Dictionary<Guid, RhinoMappedObject>();
                     _allObjects.AddRange(sections);
                     _allObjects.AddRange(decks);
@@ -206,9 +205,7 @@ namespace GarroVan.Core.Data
 
         public Compartment FindCompartmentById(Guid id)
         {
-            var comp = compartments.Get(id);
-
-            return comp;
+            return compartments.Get(id);
         }
 
         public Compartment FindSubCompartmentById(Guid id)

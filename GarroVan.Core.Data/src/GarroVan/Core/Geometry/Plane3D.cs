@@ -37,7 +37,7 @@ namespace GarroVan.Core.Geometry
             this.Normal = n;
             // A zero normal makes w zero, so a, b and c become NaN and every later side test
             // returns false.
-            double w = (double)Math.Sqrt(n.X * n.X + n.Y * n.Y + n.Z * n.Z);
+            double w = Math.Sqrt(n.X * n.X + n.Y * n.Y + n.Z * n.Z);
             this.a = n.X / w;
             this.b = n.Y / w;
             this.c = n.Z / w;
