@@ -8,7 +8,7 @@ namespace GarroVan.PlugIn.Views.ContourView;
 /// </summary>
 public partial class ContourView : UserControl
 {
-    protected ContourViewModel DataContextPostEditor => ((ContourViewModel)this.DataContext);
+    protected ContourViewModel ViewModel => ((ContourViewModel)this.DataContext);
     public ContourView()
     {
         InitializeComponent();

@@ -53,7 +53,7 @@ public partial class CreationView : MetroWindow
         {
             zoomedToExtends = false;
         }
-        AddGridPoints();
+        RebuildPreview();
     }
 
     private void Vm_ShowErrorMessage(object? sender, string e)
@@ -110,7 +110,7 @@ public partial class CreationView : MetroWindow
     /// Rebuilds the preview: removes the previous surface, edge and envelope visuals, regenerates
     /// the surface meshes and re-adds the envelope.
     /// </summary>
-    private void AddGridPoints()
+    private void RebuildPreview()
     {
         if (visuals != null && visuals.Any())
             foreach (var item in visuals)
@@ -135,13 +135,13 @@ public partial class CreationView : MetroWindow
         try
         {
             var vm = (GarroVan.PlugIn.Views.BoundryCreationView.Base.CreationBaseViewModel)this.DataContext;
-            var section = vm.BoundrySurface;
+            var surface = vm.BoundrySurface;
             // The contour grid's rows are copied onto the surface before generation so edits show
             // in the preview.
-            section.Contours = vm.ContourViewModel.Contours.ToList();
+            surface.Contours = vm.ContourViewModel.Contours.ToList();
 
             var rh = new BoundryCreator(LoadStationRhinoPlugIn.Instance.RhinoService, LoadStationRhinoPlugIn.Instance.Project);
-            var breps = rh.Create(section);
+            var breps = rh.Create(surface);
 
             // On a failed build the old visuals are already gone; the catch below lets the
             // envelope be added again, so the preview shows only the envelope.
@@ -159,7 +159,7 @@ public partial class CreationView : MetroWindow
             BoundingBox? bbox = default;
             // The fill colour is chosen by surface type, so each kind of surface has its own
             // colour.
-            var clr = section is Section ? ColorPallette.Red : section is Longitudinal ? ColorPallette.Green : ColorPallette.Blue;
+            var clr = surface is Section ? ColorPallette.Red : surface is Longitudinal ? ColorPallette.Green : ColorPallette.Blue;
 
             System.Windows.Media.Media3D.DiffuseMaterial material = new System.Windows.Media.Media3D.DiffuseMaterial(new System.Windows.Media.SolidColorBrush(System.Windows.Media.Color.FromRgb(clr.R, clr.G, clr.B)));
 
@@ -431,7 +431,7 @@ public partial class CreationView : MetroWindow
         {
             // The Corrugation tab follows its own preview setting; every other tab shows the
             // preview.
-            if (((string?)tab.Header)?.ToString() != "Corrugation")
+            if ((string?)tab.Header != "Corrugation")
             {
                 Set3dViewVisibility(true);
             }
