@@ -65,12 +65,12 @@ namespace GarroVan.PlugIn.CustomControls
              // Reading each getter once builds and caches its filtered query here rather than on
              // first binding. The query is lazy and holds the lambda, so it reads the opposite
              // boundary each time it is enumerated.
-             var s1 = SectionsAft;
-             var s2 = SectionsFore;
-             var l1 = LongitudinalsPort;
-             var l2 = LongitudinalsStarboard;
-             var d1 = DecksTop;
-             var d2 = DecksBottom;
+             _ = SectionsAft;
+             _ = SectionsFore;
+             _ = LongitudinalsPort;
+             _ = LongitudinalsStarboard;
+             _ = DecksTop;
+             _ = DecksBottom;
         }
 
         

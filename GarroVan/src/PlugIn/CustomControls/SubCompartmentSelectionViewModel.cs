@@ -56,7 +56,7 @@ namespace GarroVan.PlugIn.CustomControls
                     selectedSubCompartments = new ObservableCollection<SubCompartment>(compartment.SubCompartments);
                     foreach (var subCompartment in selectedSubCompartments)
                     {
-                        subCompartment.Compartment = (Compartment)subCompartment.GetCompartment(LoadStationRhinoPlugIn.Instance.Project);
+                        subCompartment.Compartment = subCompartment.GetCompartment(LoadStationRhinoPlugIn.Instance.Project);
                     }
                     selectedSubCompartments.CollectionChanged += SelectedSubCompartments_CollectionChanged;
                 }
@@ -131,7 +131,7 @@ namespace GarroVan.PlugIn.CustomControls
                         // compartment's list.
                         SelectedSubCompartments.Add(sc);
 
-                        sc.Compartment = (Compartment)sc.GetCompartment(LoadStationRhinoPlugIn.Instance.Project);
+                        sc.Compartment = sc.GetCompartment(LoadStationRhinoPlugIn.Instance.Project);
 
                         // Taken out of the choices so it cannot be picked again until removed.
                         Compartments.Remove(CompartmentToAdd);
@@ -150,7 +150,7 @@ namespace GarroVan.PlugIn.CustomControls
                     SelectedSubCompartments.Remove(sc);
                     // Returns the compartment to the choices; resolved again from the project
                     // rather than taken from sc.Compartment.
-                    Compartments.Add((Compartment)sc.GetCompartment(LoadStationRhinoPlugIn.Instance.Project));
+                    Compartments.Add(sc.GetCompartment(LoadStationRhinoPlugIn.Instance.Project));
                 })
             );
         }

@@ -139,13 +139,13 @@ namespace GarroVan.PlugIn.Export
             // a compartment. For example, 20000 faces gives min(6000, 5000) = 5000, a reduction
             // ratio of 0.25.
             var geometryTriangleCount = Math.Min(mesh.Faces.Count * 0.3, isEnvelope ? 75000 : 5000);
-            bool result2 = false;
+            bool volumesWithinTolerance = false;
             Geometry3D outputGeometry = null;
 
-            while (result2 == false)
+            while (volumesWithinTolerance == false)
             {
                 token.ThrowIfCancellationRequested();
-                outputGeometry = MeshSimplifier.Reduce(inputGeometry, (double)((float)geometryTriangleCount / mesh.Faces.Count));
+                outputGeometry = MeshSimplifier.Reduce(inputGeometry, (float)geometryTriangleCount / mesh.Faces.Count);
 
                 foreach (var vc in volComparisons)
                 {
@@ -156,9 +156,9 @@ namespace GarroVan.PlugIn.Export
 
                 // Every draught must keep its volume within 0.25% of the original; 400 must stay
                 // within 399 to 401.
-                result2 = volComparisons.TrueForAll(v => Math.Abs(v.OriginalVolume - v.ReducedVolume) <= (v.OriginalVolume * 0.0025));
+                volumesWithinTolerance = volComparisons.TrueForAll(v => Math.Abs(v.OriginalVolume - v.ReducedVolume) <= (v.OriginalVolume * 0.0025));
 
-                if (!result2)
+                if (!volumesWithinTolerance)
                 {
                     // The retry targets 10% more triangles than the last reduction actually
                     // produced, not 10% more than the last target.
@@ -181,7 +181,7 @@ namespace GarroVan.PlugIn.Export
                 OriginalMeshVolume = mesh.Volume(),
                 OriginalNurbsVolume = brepVolume,
                 ReducedFaceCount = finalGeom.Triangles.Count,
-                Success = result2
+                Success = volumesWithinTolerance
             };
 
         }
@@ -232,9 +232,9 @@ namespace GarroVan.PlugIn.Export
         private Mesh CreateOptimalMesh(Brep brep)
         {
             MeshingParameters meshParams = MeshingParameters.FastRenderMesh;
-            Mesh[] singleMesh = Mesh.CreateFromBrep(brep, meshParams);
+            Mesh[] meshes = Mesh.CreateFromBrep(brep, meshParams);
             Mesh mesh = new Mesh();
-            foreach (var item in singleMesh)
+            foreach (var item in meshes)
             {
                 mesh.Append(item);
             }
@@ -294,9 +294,9 @@ namespace GarroVan.PlugIn.Export
 
             for (int i = 0; i < mesh.TriangleIndices.Count; i += 3)
             {
-                meshRhino.Faces.AddFace(new MeshFace((int)mesh.TriangleIndices[i],
-                                                     (int)mesh.TriangleIndices[i + 1],
-                                                     (int)mesh.TriangleIndices[i + 2]));
+                meshRhino.Faces.AddFace(new MeshFace(mesh.TriangleIndices[i],
+                                                     mesh.TriangleIndices[i + 1],
+                                                     mesh.TriangleIndices[i + 2]));
             }
 
             meshRhino.RebuildNormals();

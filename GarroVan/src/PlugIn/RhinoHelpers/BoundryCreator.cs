@@ -68,13 +68,13 @@ namespace GarroVan.PlugIn.RhinoHelpers
                 bondriedBoundries = boundries.ToArray();
                 var finalBoundries = new List<Brep>();
                 var splitHelper = new SplitHelper(rhinoService);
-                foreach (var surtBrep in bondriedBoundries)
+                foreach (var piece in bondriedBoundries)
                 {
                     // Pieces lying wholly outside a set limit are dropped before splitting, so the
                     // splitter only gets pieces that cross or lie inside the limits.
-                    if (IsWithinBoundries(surtBrep, boundry.GetBoundries(objectRepo)))
+                    if (IsWithinBoundries(piece, boundry.GetBoundries(objectRepo)))
                     {
-                        var splittedBrep = splitHelper.Split(surtBrep, boundry.GetBoundries(objectRepo), capHoles: false);
+                        var splittedBrep = splitHelper.Split(piece, boundry.GetBoundries(objectRepo), capHoles: false);
                         finalBoundries.Add(splittedBrep);
                     }
                 }
@@ -110,12 +110,12 @@ namespace GarroVan.PlugIn.RhinoHelpers
                                     
                             }
 
-                            var arc1 = MakeMarginPlateSurface(rightLines);
-                            var arc2 = MakeMarginPlateSurface(leftLines);
+                            var rightMarginPlate = MakeMarginPlateSurface(rightLines);
+                            var leftMarginPlate = MakeMarginPlateSurface(leftLines);
 
-                            if (arc1 is not null)
+                            if (rightMarginPlate is not null)
                             {
-                                var rightSplittedBreps = finalBoundries.FirstOrDefault().Split(arc1.AsBrep(), rhinoService.ModelAbsoluteTolerance);
+                                var rightSplittedBreps = finalBoundries.FirstOrDefault().Split(rightMarginPlate.AsBrep(), rhinoService.ModelAbsoluteTolerance);
                                 if (rightSplittedBreps is not null)
                                 {
                                     // After splitting by the margin-plate surface, the piece whose
@@ -129,16 +129,16 @@ namespace GarroVan.PlugIn.RhinoHelpers
                                         // deck piece in place; the left side is only processed
                                         // when this join succeeds, so a failed right join leaves
                                         // the deck unchanged.
-                                        var joinned = closestRightSplittedBrep.Join(arc1.AsBrep(), rhinoService.ModelAbsoluteTolerance, true);
-                                        if (joinned && arc2 is not null)
+                                        var joinned = closestRightSplittedBrep.Join(rightMarginPlate.AsBrep(), rhinoService.ModelAbsoluteTolerance, true);
+                                        if (joinned && leftMarginPlate is not null)
                                         {
-                                            var leftSplittedBreps = closestRightSplittedBrep.Split(arc2.AsBrep(), rhinoService.ModelAbsoluteTolerance);
+                                            var leftSplittedBreps = closestRightSplittedBrep.Split(leftMarginPlate.AsBrep(), rhinoService.ModelAbsoluteTolerance);
                                             if (leftSplittedBreps is not null)
                                             {
                                                 var closestLeftSplittedBrep = leftSplittedBreps.OrderBy(sr => sr.GetBoundingBox(true).Center.Y.Abs()).FirstOrDefault();
                                                 if (closestLeftSplittedBrep is not null)
                                                 {
-                                                    var joinnedLeft = closestLeftSplittedBrep.Join(arc2.AsBrep(), rhinoService.ModelAbsoluteTolerance, true);
+                                                    var joinnedLeft = closestLeftSplittedBrep.Join(leftMarginPlate.AsBrep(), rhinoService.ModelAbsoluteTolerance, true);
                                                     if (joinnedLeft)
                                                     {
                                                         // The result is replaced only when both sides
@@ -196,9 +196,9 @@ namespace GarroVan.PlugIn.RhinoHelpers
         /// touching the limit counts as outside because the comparisons include equality. Limits
         /// that are not set are ignored, so an empty list always gives true.
         /// </summary>
-        private bool IsWithinBoundries(Brep tr, List<GeometryBoundry> geometryBoundries)
+        private bool IsWithinBoundries(Brep brep, List<GeometryBoundry> geometryBoundries)
         {
-            var bbox = tr.GetBoundingBox(true);
+            var bbox = brep.GetBoundingBox(true);
             foreach (var boundry in geometryBoundries)
             {
                 if (boundry.IsSet)
@@ -400,15 +400,15 @@ namespace GarroVan.PlugIn.RhinoHelpers
 
                     var line1 = new Line(p1, p2);
                     var line2 = new Line(p2, p3);
-                    var arcs = Curve.CreateFillet(line1.ToNurbsCurve(), line2.ToNurbsCurve(), radius, 1.490116119385E-08, 1.490116119385E-08);
+                    var filletArc = Curve.CreateFillet(line1.ToNurbsCurve(), line2.ToNurbsCurve(), radius, 1.490116119385E-08, 1.490116119385E-08);
 
                    
-                    if (arcs.Length > 0)
+                    if (filletArc.Length > 0)
                     {
                         double unitScale = LoadStationRhinoPlugIn.GetOneMeterInUnit();
                         // The arc is turned into a polyline with segment lengths between 1 mm and
                         // 1 cm, expressed in model units.
-                        var polylineFromArc = arcs.ToNurbsCurve().ToPolyline(rhinoService.ModelAbsoluteTolerance, rhinoService.ModelAngleToleranceRadians, unitScale/1000, unitScale/100);
+                        var polylineFromArc = filletArc.ToNurbsCurve().ToPolyline(rhinoService.ModelAbsoluteTolerance, rhinoService.ModelAngleToleranceRadians, unitScale/1000, unitScale/100);
                         if(polylineFromArc.TryGetPolyline(out var polylineFromArcline))
                         {
                             filletedPoints.AddRange(polylineFromArcline);

@@ -255,9 +255,9 @@ namespace GarroVan.PlugIn.RhinoHelpers
             if (curveIntersections == null || curveIntersections.Length == 0)
                 return false;
 
-            var boundaryPointsA = brepA.DuplicateEdgeCurves(true);
+            var nakedEdgesA = brepA.DuplicateEdgeCurves(true);
 
-            foreach (Curve boundryCurve in boundaryPointsA)
+            foreach (Curve boundryCurve in nakedEdgesA)
             {
                 foreach (Curve curve in curveIntersections)
                 {
@@ -278,39 +278,39 @@ namespace GarroVan.PlugIn.RhinoHelpers
             bool result = compBrep!=null;
             if (result)
             {
-                // This uses the centre of the accurate bounding box, not its furthest point. Each
+                // This uses the centre of the accurate bounding box. Each
                 // bound is compared by the centre of its own box on one axis: X runs aft to fore,
                 // port lies at greater Y, and top lies at greater Z.
-                Point3d targetFurthestPoint = compBrep.GetBoundingBox(true).Center;
+                Point3d compartmentCenter = compBrep.GetBoundingBox(true).Center;
                 if (aft is not null)
                 {
                     Point3d center = aft.AsBrep().GetBoundingBox().Center;
-                    result = targetFurthestPoint.X > center.X;
+                    result = compartmentCenter.X > center.X;
                 }
                 if (result && fore is not null)
                 {
                     Point3d center = fore.AsBrep().GetBoundingBox().Center;
-                    result = targetFurthestPoint.X < center.X;
+                    result = compartmentCenter.X < center.X;
                 }
                 if (result && port is not null)
                 {
                     Point3d center = port.AsBrep().GetBoundingBox().Center;
-                    result = targetFurthestPoint.Y < center.Y;
+                    result = compartmentCenter.Y < center.Y;
                 }
                 if (result && starboard is not null)
                 {
                     Point3d center = starboard.AsBrep().GetBoundingBox().Center;
-                    result = targetFurthestPoint.Y > center.Y;
+                    result = compartmentCenter.Y > center.Y;
                 }
                 if (result && top is not null)
                 {
                     Point3d center = top.AsBrep().GetBoundingBox().Center;
-                    result = targetFurthestPoint.Z < center.Z;
+                    result = compartmentCenter.Z < center.Z;
                 }
                 if (result && bottom is not null)
                 {
                     Point3d center = bottom.AsBrep().GetBoundingBox().Center;
-                    result = targetFurthestPoint.Z > center.Z;
+                    result = compartmentCenter.Z > center.Z;
                 }
             }
 
@@ -502,27 +502,27 @@ namespace GarroVan.PlugIn.RhinoHelpers
 
             listOfBreps.Add(brep);
 
-            var edgeLoops = new List<Curve>();
+            var nakedEdges = new List<Curve>();
             foreach (var edge in brep.Edges)
             {
                 if (edge.Valence == EdgeAdjacency.Naked)
                 {
-                    edgeLoops.Add(edge.DuplicateCurve());
+                    nakedEdges.Add(edge.DuplicateCurve());
                 }
             }
 
-            if (edgeLoops.Count == 0) return brep;
+            if (nakedEdges.Count == 0) return brep;
 
-            var edges = Curve.JoinCurves(edgeLoops, tolerance);
+            var edgeLoops = Curve.JoinCurves(nakedEdges, tolerance);
 
-            foreach (var edge in edges)
+            foreach (var edgeLoop in edgeLoops)
             {
                 // Only closed loops up to maxLoopLength are patched. Open chains and larger holes
                 // are left as they are.
-                if (edge.IsClosed && edge.GetLength() <= maxLoopLength)
+                if (edgeLoop.IsClosed && edgeLoop.GetLength() <= maxLoopLength)
                 {
                     // A 10 by 10 patch surface is fitted to each small hole loop.
-                    var patch = Brep.CreatePatch(new List<GeometryBase> { edge }, 10, 10, tolerance);
+                    var patch = Brep.CreatePatch(new List<GeometryBase> { edgeLoop }, 10, 10, tolerance);
 
                     if (patch != null)
                     {

@@ -45,7 +45,6 @@ namespace GarroVan.PlugIn.RhinoHelpers
             Func<OpenSurface> GetFore = () => this.objectRepo.GetObject<Section>(surface.Fore);
 
             var def = surface.CorrugationDefinition;
-            var bBoxProvider = this.bBoxProvider;
             var envelopeBoundingBox = bBoxProvider.GetEnvelopeBoundingBox();
             // Half of this length is generated in each direction, so each side reaches twice the
             // envelope width. That makes it long enough to reach both frames before clipping,
@@ -211,13 +210,13 @@ namespace GarroVan.PlugIn.RhinoHelpers
         /// </summary>
         public Vector3D GetVector(double width, double angle)
         {
-            var initAngle = (angle.Abs() == 180 || angle.Abs() == 0 ? width : width / Math.Sin((angle).ToRadians()));
+            var stepLength = (angle.Abs() == 180 || angle.Abs() == 0 ? width : width / Math.Sin((angle).ToRadians()));
 
             var n = new Vector3D(Math.Cos(angle.ToRadians()), Math.Sin(angle.ToRadians()), 0);
             n.Normalize();
 
             // Abs keeps the length positive for negative angles; the direction comes from n.
-            return initAngle.Abs() * n;
+            return stepLength.Abs() * n;
         }
 
         private List<Point3D> SplitAtX(List<Point3D> points, double xMin, double xMax)

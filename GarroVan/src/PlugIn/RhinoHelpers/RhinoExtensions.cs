@@ -56,7 +56,7 @@ namespace GarroVan.PlugIn.RhinoHelpers
 
         public static IEnumerable<Brep> AsBrep(this Compartment compartment, bool getCopy = false)
         {
-            var breps = compartment.RhinoIds.Select(rId =>
+            return compartment.RhinoIds.Select(rId =>
                             {
                                 var rObj = LoadStationRhinoPlugIn.Instance.RhinoService.GetObject(rId);
 
@@ -65,8 +65,6 @@ namespace GarroVan.PlugIn.RhinoHelpers
                                 return rObj.AsBrep(getCopy);
                             }
                         );
-
-            return breps;
         }
 
         /// <summary>
@@ -103,9 +101,7 @@ namespace GarroVan.PlugIn.RhinoHelpers
             // getCopy returns a duplicate, so changes to the result do not touch the document
             // object.
             var geometry = getCopy ? rObj.DuplicateGeometry() : rObj.Geometry;
-            var brep = geometry.ObjectType == ObjectType.Surface ? ((Surface)geometry).ToBrep() : geometry as Brep;
-
-            return brep;
+            return geometry.ObjectType == ObjectType.Surface ? ((Surface)geometry).ToBrep() : geometry as Brep;
         }
 
         /// <summary>

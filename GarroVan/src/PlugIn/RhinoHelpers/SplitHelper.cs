@@ -129,13 +129,11 @@ namespace GarroVan.PlugIn.RhinoHelpers
 
         private List<Brep> SplitInner(IEnumerable<Brep> target, Brep cutter, Point3d sideAnchor, GeometryBoundrySide geometryBoundrySide)
         {
-            var surface = target;
-            var brepCutter = cutter;
             var breps = new List<Brep>();
 
-            foreach (var s in surface)
+            foreach (var s in target)
             {
-                var splittedBrep = SplitBrep(s, brepCutter, sideAnchor, geometryBoundrySide);
+                var splittedBrep = SplitBrep(s, cutter, sideAnchor, geometryBoundrySide);
                 if (splittedBrep != null)
                 {
                     breps.Add(splittedBrep);

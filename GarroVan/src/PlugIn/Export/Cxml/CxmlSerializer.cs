@@ -190,7 +190,7 @@ namespace GarroVan.PlugIn.Export.Cxml
                 var p1 = extractionResult.Mesh.Positions[i1].Scale(scale, true);
                 var p2 = extractionResult.Mesh.Positions[i2].Scale(scale, true);
 
-                var facetCovDto = CalculateCentroid(p0, p1, p2);
+                var facetCentroid = CalculateCentroid(p0, p1, p2);
 
                 // i1 and i2 are written in swapped order, so each written facet has the opposite
                 // winding to the source triangle.
@@ -199,15 +199,15 @@ namespace GarroVan.PlugIn.Export.Cxml
                     I0 = i0.ToString(),
                     I1 = i2.ToString(),
                     I2 = i1.ToString(),
-                    Cgx = facetCovDto.X.ToString("F6", CultureInfo.InvariantCulture),
-                    Cgy = facetCovDto.Y.ToString("F6", CultureInfo.InvariantCulture),
-                    Cgz = facetCovDto.Z.ToString("F6", CultureInfo.InvariantCulture),
+                    Cgx = facetCentroid.X.ToString("F6", CultureInfo.InvariantCulture),
+                    Cgy = facetCentroid.Y.ToString("F6", CultureInfo.InvariantCulture),
+                    Cgz = facetCentroid.Z.ToString("F6", CultureInfo.InvariantCulture),
                     DA = SignedAreaOfATriangle(p0, p1, p2).ToString("F6", CultureInfo.InvariantCulture),
                     DV = SignedVolumeOfATetrahedron(p0, p1, p2, meshCov).ToString("F6", CultureInfo.InvariantCulture),
                 });
             }
 
-            var compartment = new Compartment
+            return new Compartment
             {
                 Id = "COMPARTMENT_" + lsComp.CompartmentId,
                 Name = lsComp.Title,
@@ -267,8 +267,6 @@ namespace GarroVan.PlugIn.Export.Cxml
                 },
 
             };
-
-            return compartment;
         }
 
         /// <summary>

@@ -37,7 +37,7 @@ namespace GarroVan.PlugIn.Shared.RhinoHelpers
             var lines = new Dictionary<int, Line>();
             foreach (var intersectionPoint in intersectionPoints)
             {
-                var y = System.Math.Sign(intersectionPoint.Y);
+                var ySign = System.Math.Sign(intersectionPoint.Y);
                 // Any failed step returns null for the whole result, even if some lines were
                 // already built.
                 if (!closedCurve.ClosestPoint(intersectionPoint, out double t))
@@ -50,8 +50,8 @@ namespace GarroVan.PlugIn.Shared.RhinoHelpers
                 // After unitizing, each line is exactly offsetDistance long; for example, a
                 // distance of 0.5 gives lines 0.5 units long.
                 var lineEndPoint = intersectionPoint + (vec * offsetDistance);
-                if (!lines.TryGetValue(y, out var kept) || Math.Abs(intersectionPoint.Y) > Math.Abs(kept.From.Y))
-                    lines[y] = new Line(intersectionPoint, lineEndPoint);
+                if (!lines.TryGetValue(ySign, out var kept) || Math.Abs(intersectionPoint.Y) > Math.Abs(kept.From.Y))
+                    lines[ySign] = new Line(intersectionPoint, lineEndPoint);
             }
 
             return lines;

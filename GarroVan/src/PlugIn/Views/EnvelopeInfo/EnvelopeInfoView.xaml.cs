@@ -17,14 +17,14 @@ namespace GarroVan.PlugIn.Views.EnvelopeInfo
         /// Holds the open dialog so the hide event can close it; it is replaced on each show.
         /// </summary>
         ProgressDialogController? progressDialogController;
-        private readonly Envelope compartment;
+        private readonly Envelope envelope;
         private readonly ProjectManager projectManager;
         private readonly RhinoService rhinoService;
         public EnvelopeInfoView(Envelope envelope, ProjectManager projectManager, RhinoService rhinoService)
         {
             InitializeComponent();
 
-            this.compartment = envelope;
+            this.envelope = envelope;
             this.projectManager = projectManager;
             this.rhinoService = rhinoService;
 

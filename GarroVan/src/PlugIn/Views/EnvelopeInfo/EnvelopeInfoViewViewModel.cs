@@ -109,10 +109,10 @@ namespace GarroVan.PlugIn.Views.EnvelopeInfo
             var project = new MgProject();
             // A zero or negative length between perpendiculars falls back to the envelope's X
             // extent, so the calculation always has a positive ship length, in metres.
-            var ship = projectManager.GetShip().Dimensions.LengthBetweenPerpendiculars;
+            var lbp = projectManager.GetShip().Dimensions.LengthBetweenPerpendiculars;
             project.SetShip(new Ship
             {
-                LBP = ship > 0 ? LoadStationRhinoPlugIn.ConvertToMeters(ship) : envelope.Geometry.Bounds.SizeX,
+                LBP = lbp > 0 ? LoadStationRhinoPlugIn.ConvertToMeters(lbp) : envelope.Geometry.Bounds.SizeX,
                 Envelop = new Compartment
                 {
                     ID = "tempComp",

@@ -166,8 +166,7 @@ public class OutlineTreeViewModel : ViewModel
     {
         Application.Current.Dispatcher.Invoke(() =>
         {
-            var obj = e.NewObject;
-            switch (obj)
+            switch (e.NewObject)
             {
                 case Section _:
                     ReplaceObject(e.NewObject,sections);
@@ -418,8 +417,8 @@ public class TreeViewItemViewModel : ViewModel
         {
             if (this is HeaderItemViewModel)
             {
-                var haveHiddenItems = Items.Any(i => i.HideButtonVisibility == Visibility.Visible);
-                return haveHiddenItems ? Visibility.Visible : Visibility.Collapsed;
+                var haveVisibleItems = Items.Any(i => i.HideButtonVisibility == Visibility.Visible);
+                return haveVisibleItems ? Visibility.Visible : Visibility.Collapsed;
             }
             else
             {

@@ -15,7 +15,7 @@ using GarroVan.Core.Data.Surfaces;
 namespace GarroVan.PlugIn.Views.BoundryCreationView.Base
 {
     /// <summary>
-    /// Shared state and commands for the section and longitudinal editors. All edits go to a deep
+    /// Shared state and commands for the section, longitudinal and deck editors. All edits go to a deep
     /// clone of the surface, so the caller's object stays unchanged until the create or update
     /// callback runs.
     /// </summary>
@@ -171,8 +171,7 @@ namespace GarroVan.PlugIn.Views.BoundryCreationView.Base
         public Visibility ShowDirectionInfo => this.PositionType == "Frame" ? Visibility.Collapsed : Visibility.Visible;
 
         /// <summary>
-        /// Deck is handled here as well, even though only the section and longitudinal editors use
-        /// this class.
+        /// Decks have no corrugation settings, so they are hidden for the deck editor.
         /// </summary>
         public Visibility ShowCorrugation => this.SurfaceType != "Deck" ? Visibility.Visible : Visibility.Collapsed;
 
