@@ -46,7 +46,7 @@ namespace GarroVan
             // versions unit changes arrive through DocumentPropertiesChanged alone.
             if (RhinoApp.Version.Major == 8)
                 RhinoDoc.UnitsChangedWithScaling += RhinoDoc_UnitsChangedWithScaling;
-            RhinoDoc.EndOpenDocument += RhinoDoc_NewDocument;
+            RhinoDoc.EndOpenDocument += RhinoDoc_EndOpenDocument;
             // Captured here so background code can marshal back to the WPF UI thread later.
             AppDispatcher = Application.Current.Dispatcher;
         }
@@ -60,7 +60,7 @@ namespace GarroVan
                 DocumentUnitsChanged?.Invoke(this, EventArgs.Empty);
         }
 
-        private void RhinoDoc_NewDocument(object sender, DocumentEventArgs e)
+        private void RhinoDoc_EndOpenDocument(object sender, DocumentEventArgs e)
         {
             // The services may not exist yet when a file opens before the first idle tick; they
             // are then created on the active document.

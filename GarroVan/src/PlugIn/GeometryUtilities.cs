@@ -94,7 +94,7 @@ namespace GarroVan.PlugIn
             {
                 var ray = new Ray3d(point, Vector3d.XAxis); // Chosen arbitrary direction
 
-                // Uses the model absolute tolerance from the running Rhino document. The false
+                // Uses RhinoService.ModelAbsoluteTolerance, the plug-in's unit-based tolerance. The false
                 // argument means a point exactly on the surface does not count as inside.
                 bool inside = combinedMesh.IsPointInside(point, LoadStationRhinoPlugIn.Instance.RhinoService.ModelAbsoluteTolerance,false);
 

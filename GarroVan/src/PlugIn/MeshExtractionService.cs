@@ -55,11 +55,11 @@ public class MeshExtractionService
 
         if (finalMesh.Faces.Count > 75000)
         {
-            int tCount = 75000;
-            bool quadsPref = false;
+            int faceCount = 75000;
+            bool allowDistortion = false;
             int accuracy = 10;
-            bool compact = true;
-            finalMesh.Reduce(tCount, quadsPref, accuracy, compact);
+            bool normalizeSize = true;
+            finalMesh.Reduce(faceCount, allowDistortion, accuracy, normalizeSize);
         }
 
         return finalMesh;

@@ -612,13 +612,13 @@ namespace GarroVan.PlugIn
         {
             MgLoadCore.Triangulator.Activator = () => new MgLoadCore.MgTriangulatorBeta4();
             var env = rhinoService.GetObject(project.Envelope.RhinoIds.FirstOrDefault());
-            var env2 = env.AsBrep(false);
+            var envelopeBrep = env.AsBrep(false);
             List<VolumeComparison> result = new List<VolumeComparison>();
 
             int meshSize = 2;
             // Drafts run from meshSize upward in steps of meshSize while below the envelope top.
             // For a top at Z 7 with a step of 2, they are 2, 4 and 6.
-            double maxDraft = env2.GetBoundingBox(true).Max.Z;
+            double maxDraft = envelopeBrep.GetBoundingBox(true).Max.Z;
             List<double> draftsForFullRes = new List<double>();
 
             for (double current = meshSize; current < maxDraft; current += meshSize)
@@ -696,10 +696,10 @@ namespace GarroVan.PlugIn
             {
                 int faceCount = 75000;
                 bool allowDistortion = false;
-                int maximumEdgeLength = 10;
-                bool pack = true;
+                int accuracy = 10;
+                bool normalizeSize = true;
 
-                cp.Reduce(faceCount, allowDistortion, maximumEdgeLength, pack);
+                cp.Reduce(faceCount, allowDistortion, accuracy, normalizeSize);
             }
 
             return cp;
@@ -707,8 +707,8 @@ namespace GarroVan.PlugIn
 
         public void TestMeshExtraction()
         {
-            var env2 = rhinoService.GetObject(project.Envelope.RhinoIds.FirstOrDefault()).AsBrep(false);
-            Mesh[] respMesh = Mesh.CreateFromBrep(env2, new MeshingParameters(0) { JaggedSeams = false, MinimumEdgeLength = 0.00001 });
+            var envelopeBrep = rhinoService.GetObject(project.Envelope.RhinoIds.FirstOrDefault()).AsBrep(false);
+            Mesh[] respMesh = Mesh.CreateFromBrep(envelopeBrep, new MeshingParameters(0) { JaggedSeams = false, MinimumEdgeLength = 0.00001 });
             var optimal = new Mesh();
             foreach (var mesh in respMesh)
             {
@@ -775,11 +775,11 @@ namespace GarroVan.PlugIn
         /// Returns -1 when the split yields nothing or a cap cannot be built. Callers keep only
         /// positive volumes.
         /// </summary>
-        private double SplitAndCalculateVolume(Mesh brep_mesh, double i)
+        private double SplitAndCalculateVolume(Mesh brep_mesh, double draught)
         {
-            // The plane sits at height i with its normal pointing down, so the split separates the
+            // The plane sits at the draught with its normal pointing down, so the split separates the
             // hull below the draught from the part above it.
-            var plane = new Plane(new Point3d(0, 0, i), new Vector3d(0, 0, -1));
+            var plane = new Plane(new Point3d(0, 0, draught), new Vector3d(0, 0, -1));
 
             Mesh[] split = brep_mesh.Split(plane);
 
@@ -808,7 +808,7 @@ namespace GarroVan.PlugIn
             {
                 // A split piece counts as underwater when its bounding box center is below the
                 // draught, and only those pieces are capped and summed.
-                if (s.GetBoundingBox(true).Center.Z < i)
+                if (s.GetBoundingBox(true).Center.Z < draught)
                 {
                     foreach (var capp in capBreps)
                     {
@@ -822,9 +822,9 @@ namespace GarroVan.PlugIn
             return volume;
         }
 
-        private double SplitAndCalculateVolume(Brep brep_mesh, double i)
+        private double SplitAndCalculateVolume(Brep brep_mesh, double draught)
         {
-            var plane = new Plane(new Point3d(0, 0, i), new Vector3d(0, 0, -1));
+            var plane = new Plane(new Point3d(0, 0, draught), new Vector3d(0, 0, -1));
             // The cutting plane spans 2000 units on each axis around the origin, so hull parts
             // beyond ±1000 in X or Y are not cut.
             PlaneSurface surface = new PlaneSurface(plane, new Interval(-1000, 1000), new Interval(-1000, 1000));
@@ -838,7 +838,7 @@ namespace GarroVan.PlugIn
             double volume = 0;
             foreach (var s in split)
             {
-                if (s.GetBoundingBox(true).Center.Z < i)
+                if (s.GetBoundingBox(true).Center.Z < draught)
                 {
                     // Capping closes the cut face so GetVolume can work on a closed solid; capping
                     // returns a new brep, or null when it fails.

@@ -922,8 +922,8 @@ namespace GarroVan.PlugIn
 
             }
             // One conduit is kept, so repeated calls enable the same one.
-            var ntcnd = sectionNamesConduit ??= new SectionNamesConduit();
-            ntcnd.Enabled = true;
+            var conduit = sectionNamesConduit ??= new SectionNamesConduit();
+            conduit.Enabled = true;
             Redraw();
         }
 

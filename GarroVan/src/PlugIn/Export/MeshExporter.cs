@@ -244,11 +244,11 @@ namespace GarroVan.PlugIn.Export
             if (mesh.Faces.Count > 75000)
             {
                 int maxFaceCount = 75000;
-                bool acceptPenalty = false;
-                int minEdgeLength = 10;
-                bool compact = true;
+                bool allowDistortion = false;
+                int accuracy = 10;
+                bool normalizeSize = true;
 
-                mesh.Reduce(maxFaceCount, acceptPenalty, minEdgeLength, compact);
+                mesh.Reduce(maxFaceCount, allowDistortion, accuracy, normalizeSize);
             }
 
             return mesh;
