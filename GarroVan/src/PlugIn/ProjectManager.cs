@@ -787,8 +787,8 @@ namespace GarroVan.PlugIn
             {
                 return -1;
             }
-            var capMesh = Intersection.MeshPlane(brep_mesh, plane);
-            var capBreps = capMesh.Select(p =>
+            var capOutlines = Intersection.MeshPlane(brep_mesh, plane);
+            var capMeshes = capOutlines.Select(p =>
             {
                 var newMesh = Mesh.CreateFromClosedPolyline(p);
                 // Caps whose first normal points down are flipped to face up, so the top of the
@@ -800,7 +800,7 @@ namespace GarroVan.PlugIn
                 return newMesh;
             }).ToList();
 
-            if (capBreps.Any(h => h == null))
+            if (capMeshes.Any(h => h == null))
                 return -1;
 
             double volume = 0;
@@ -810,7 +810,7 @@ namespace GarroVan.PlugIn
                 // draught, and only those pieces are capped and summed.
                 if (s.GetBoundingBox(true).Center.Z < draught)
                 {
-                    foreach (var capp in capBreps)
+                    foreach (var capp in capMeshes)
                     {
                         s.Append(capp);
                     }
